@@ -205,7 +205,7 @@ public class QuickFightMenus : MonoBehaviour
                     else if (hit.transform == smBackBtn)
                     {
 						SoundManager.instance.UISound(1);
-						GameMaster.instance.ToMenuScene();
+						GameMaster.instance.ToMenuScene(-1);
                     }
                     else if (hit.transform == smP1Btn)
                     {

@@ -145,7 +145,7 @@ public class Throwable : MonoBehaviour {
 	/// <param name="pl"> Player number. </param>
 	/// <param name="bp"> Body part ID. </param>
 	/// <param name="_inRagdoll"> In ragdoll? </param>
-	public void GetStuckIn (Transform bodyPart, int pl, int bp, float shieldRadius, bool _inRagdoll) {
+	public void GetStuckIn (Transform bodyPart, int pl, int bp, float shieldRadius, bool _inRagdoll = false) {
 		// Parenting first makes the local position relative to the hit body part, which the clamps
 		// below rely on.
 		tr.parent = bodyPart;

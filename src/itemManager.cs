@@ -13,6 +13,9 @@ public class ItemManager : MonoBehaviour
     /// </summary>
     public static ItemManager instance = null;  //Static instance of ItemManager which allows it to be accessed by any other script.
 
+    /// <summary>Equipment categories as GameMaster.qfItemUnlocked counts them.</summary>
+    public enum Equipment { HELMET = 1, ARMOR, WEAPON, SHIELD, GLOVES, PANTS, SHOES }
+
     public int races = 1;
 
     public Roman roman;

@@ -24,7 +24,9 @@ namespace Host
             GameObject go = Obj("GameMaster");
             foreach (string child in new[] { "CPlayerStats", "APlayerStats", "QFP1Stats", "QFP2Stats" })
             {
-                Obj<CharacterStats>(child, go.transform).name = "";
+                CharacterStats stats = Obj<CharacterStats>(child, go.transform);
+                stats.name = "";
+                stats.health = 100;
             }
             Obj("BlackFade", go.transform, active: false).AddComponent<SpriteRenderer>();
             GameMaster gm = go.AddComponent<GameMaster>();

@@ -87,7 +87,7 @@ namespace Tests
             return button;
         }
 
-        static void MainMenus()
+        public static void MainMenus()
         {
             UICamera();
             Transform root = Obj("MainMenus").transform;

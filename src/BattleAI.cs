@@ -94,9 +94,9 @@ public class BattleAI : MonoBehaviour {
 		xPosition = cMaster.tr.position.x;
 		// Past either arena limit the move is forced back inward before any other choice.
 		if (xPosition < nXLimit) {
-			Move ((float)(cMotor.dir) * Vector2.left, Random.Range (0.2f, 0.5f));
+			Move (Vector2.right, Random.Range (0.2f, 0.5f));
 		} else if (xPosition > pXLimit) {
-			Move ((float)(cMotor.dir) * Vector2.right, Random.Range (0.2f, 0.5f));
+			Move (Vector2.left, Random.Range (0.2f, 0.5f));
 		} else if (distanceToEnemy > 4f) {
 			Move ((float)(cMotor.dir) * Vector2.left, Random.Range (0.2f, 0.5f));
 		} else if (Random.Range (0, 4) == 0) {

@@ -125,8 +125,8 @@ public class ConsumableManager : MonoBehaviour
 	{
 		for (int i = 0; i < consumable.Length; i++)
 		{
-			// Only consumables that are already inactive are passed to Disable.
-			if (!consumable[i].gameObject.activeSelf)
+			// Only the active consumables are passed to Disable; the pooled ones are already off.
+			if (consumable[i].gameObject.activeSelf)
 			{
 				consumable[i].Disable();
 			}

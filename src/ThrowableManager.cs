@@ -504,7 +504,7 @@ public class ThrowableManager : MonoBehaviour
     public void DropJavelinsInInventory(int dir)
     {
         // 1 selects P1, whose inventory javelins have dir -1. All of them drop at the death-follow
-        // point and the count goes to 0. Nothing happens when the count is already 0.
+        // point, the slots empty and the count goes to 0. Nothing happens when it is already 0.
         if (dir == 1)
         {
             if (p1Javs > 0)
@@ -517,6 +517,7 @@ public class ThrowableManager : MonoBehaviour
                     }
                 }
                 p1Javs = 0;
+                p1InvJav = new Throwable[3];
                 cOne.UpdateJavs(p1Javs);
             }
         }
@@ -532,6 +533,7 @@ public class ThrowableManager : MonoBehaviour
                     }
                 }
                 p2Javs = 0;
+                p2InvJav = new Throwable[3];
                 cTwo.UpdateJavs(p2Javs);
             }
         }

@@ -277,7 +277,7 @@ namespace Tests
             {
                 GameObject t = Obj(name, null, x, 0);
                 Add<Animator>(t.transform, "Torso");
-                At(t.transform, "Torso/UpperArmLeft/LowerArmLeft/HandLeft");
+                At(t.transform, "Torso/UpperArmLeft/LowerArmLeft/HandLeft", 0, 1); // the throwing hand held up, clear of the ground
                 Set(t.AddComponent<Trainer>(), "team", team);
             }
             Transform er = Obj("EmperorRagdoll", null, 8, 0).transform;

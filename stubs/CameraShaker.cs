@@ -30,7 +30,7 @@ namespace EZCameraShake
             this.seed = seed;
         }
 
-        public bool ended => !fadingIn && fade <= 0;
+        internal bool ended => !fadingIn && fade <= 0;
 
         /// <summary>Advances by dt seconds and gives this frame's offset.</summary>
         public Vector3 Tick(float dt)

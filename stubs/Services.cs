@@ -73,19 +73,12 @@ namespace GooglePlayGames
 {
     public class PlayGamesPlatform
     {
-        public static bool activated { get; private set; }
         public static PlayGamesPlatform Instance { get; } = new PlayGamesPlatform();
 
-        public static PlayGamesPlatform Activate()
-        {
-            activated = true;
-            return Instance;
-        }
+        public static PlayGamesPlatform Activate() => Instance;
 
         public void ShowLeaderboardUI() { UnityEngine.Social.shown.Add("leaderboard"); }
         public void ShowLeaderboardUI(string leaderboardId) { UnityEngine.Social.shown.Add("leaderboard:" + leaderboardId); }
-
-        internal static void Reset() { activated = false; }
     }
 }
 
@@ -99,8 +92,7 @@ namespace GoogleMobileAds.Api
 {
     public static class MobileAds
     {
-        public static string appId { get; private set; }
-        public static void Initialize(string appId) { MobileAds.appId = appId; }
+        public static void Initialize(string appId) { }
     }
 
     public class AdRequest

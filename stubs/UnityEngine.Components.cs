@@ -128,7 +128,7 @@ namespace UnityEngine
         public bool isKinematic { get; set; }
         public bool simulated { get; set; } = true;
         public Vector2 centerOfMass { get; set; }
-        public float mass { get; set; } = 1f;
+        internal float mass { get; set; } = 1f;
 
         bool Moves => simulated && !isKinematic;
 
@@ -190,7 +190,7 @@ namespace UnityEngine
 
     public struct RaycastHit2D
     {
-        public Collider2D collider { get; internal set; }
+        internal Collider2D collider { get; set; }
         public Transform transform => collider == null ? null : collider.transform;
     }
 

@@ -70,7 +70,6 @@ namespace UnityEngine
             Application.Reset(persistentDataPath);
             PlayerPrefs.Reset();
             Social.Reset();
-            GooglePlayGames.PlayGamesPlatform.Reset();
             GoogleMobileAds.Api.InterstitialAd.Reset();
             EZCameraShake.CameraShaker.Instance = null;
         }
@@ -171,7 +170,6 @@ namespace UnityEngine
                 pendingAsync = null;
                 pendingScene = null;
                 LoadScene(op.scene);
-                op.isDone = true;
             }
             else if (pendingScene != null)
             {
@@ -445,7 +443,6 @@ namespace UnityEngine
     {
         internal string scene;
         public bool allowSceneActivation { get; set; } = true;
-        public bool isDone { get; internal set; }
     }
 }
 

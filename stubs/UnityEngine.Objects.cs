@@ -196,7 +196,7 @@ namespace UnityEngine
 
         static float Div(float a, float b) => b == 0 ? 0 : a / b;
 
-        public Transform root => parentTr == null ? this : parentTr.root;
+        internal Transform root => parentTr == null ? this : parentTr.root;
         public int childCount => children.Count;
         public Transform GetChild(int i) => children[i];
 
@@ -212,7 +212,7 @@ namespace UnityEngine
             set { localRotation = parentTr == null ? value : Quaternion.Inverse(parentTr.rotation) * value; }
         }
 
-        public Vector3 lossyScale => parentTr == null ? localScale : Vector3.Scale(parentTr.lossyScale, localScale);
+        internal Vector3 lossyScale => parentTr == null ? localScale : Vector3.Scale(parentTr.lossyScale, localScale);
 
         public Vector3 up
         {
@@ -220,13 +220,13 @@ namespace UnityEngine
             set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
         }
 
-        public Vector3 TransformPoint(Vector3 p)
+        internal Vector3 TransformPoint(Vector3 p)
         {
             Vector3 local = localPosition + localRotation * Vector3.Scale(localScale, p);
             return parentTr == null ? local : parentTr.TransformPoint(local);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 inParent = parentTr == null ? p : parentTr.InverseTransformPoint(p);
             Vector3 v = Quaternion.Inverse(localRotation) * (inParent - localPosition);

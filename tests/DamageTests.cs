@@ -116,7 +116,7 @@ namespace Tests
             Assert.Equal(-1, P1.cStats.TryDamage(attType, 0, -2, 8, strength));
             Assert.Equal(full - loss, P1.cStats.shieldHealth);
             Assert.Equal(100, P1.GetHealth());
-            Assert.True(Duel.Playing(sound));
+            Assert.Contains(sound, Sounds());
             Assert.Equal(loss == full, P1.shieldDestroyed);
             Assert.Equal(loss != full, P1.GetHasShield());
         }

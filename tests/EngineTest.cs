@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -18,6 +20,12 @@ namespace Tests
             Engine.Reset(prefsDir);
             UnityEngine.Random.InitState(7);
         }
+
+        /// <summary>A source of SoundManager's by name ("Music", "Ambience", "AudioSource3").</summary>
+        protected static AudioSource Source(string name) => GameObject.Find("SoundManager").transform.Find(name).GetComponent<AudioSource>();
+
+        /// <summary>The clips playing on SoundManager's 16 effect sources.</summary>
+        protected static List<string> Sounds() => Enumerable.Range(0, 16).Select(i => Source("AudioSource" + i)).Where(s => s.isPlaying).Select(s => s.clip.name).ToList();
 
         public virtual void Dispose()
         {

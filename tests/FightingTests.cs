@@ -43,12 +43,6 @@ namespace Tests
         public static string Sprite(Transform root, string path) => root.Find(path).GetComponent<SpriteRenderer>().sprite?.name;
 
         public static Animator Torso(CharacterMaster c) => c.tr.Find("Torso").GetComponent<Animator>();
-
-        public static bool Playing(string clip)
-        {
-            Transform sm = GameObject.Find("SoundManager").transform;
-            return Enumerable.Range(0, sm.childCount).Select(i => sm.GetChild(i).GetComponent<AudioSource>()).Any(a => a.isPlaying && a.clip.name == clip);
-        }
     }
 
     public class FightingTests : EngineTest
@@ -113,7 +107,7 @@ namespace Tests
             Assert.Equal(nowHigh, P1.HighStance());
             Assert.False(P1.IsPrepping());
             Assert.Equal(trigger == null ? new string[0] : new[] { trigger }, Duel.Torso(P1).triggers);
-            Assert.Equal(trigger != null, Duel.Playing("swoosh 2"));
+            Assert.Equal(trigger != null, Sounds().Contains("swoosh 2"));
         }
 
         [Fact]
@@ -204,7 +198,7 @@ namespace Tests
             Assert.False(P1.IsAttacking());
             Assert.True(P1.IsCoolingDown());
             Assert.Contains("ImpS", GameObject.Find("FX2").GetComponent<Animator>().triggers);
-            Assert.True(Duel.Playing("hitMat 1"));
+            Assert.Contains("hitMat 1", Sounds());
         }
 
         [Theory]
@@ -221,7 +215,7 @@ namespace Tests
             Assert.Equal(10, dead.tr.position.y);
             Assert.False(dead.cMotor.rb.simulated);
             Assert.Equal(new Vector2(0, 1), killer.GetRbVelocity());
-            Assert.True(Duel.Playing("deathSlomo"));
+            Assert.Contains("deathSlomo", Sounds());
             Assert.Equal(kills, GameMaster.instance.stat[0]);
         }
 

@@ -10,8 +10,6 @@ namespace Tests
     {
         static GameMaster gm => GameMaster.instance;
 
-        static AudioSource Source(string name) => GameObject.Find("SoundManager").transform.Find(name).GetComponent<AudioSource>();
-
         static void Start()
         {
             Managers.Make();

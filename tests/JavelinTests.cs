@@ -20,12 +20,6 @@ namespace Tests
         /// <summary>Names from the root down, e.g. "P2/Torso"; "" for none.</summary>
         internal static string Path(Transform t) => t == null ? "" : t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
 
-        internal static int Playing(string clip)
-        {
-            Transform sm = GameObject.Find("SoundManager").transform;
-            return Enumerable.Range(0, 16).Select(i => sm.Find("AudioSource" + i).GetComponent<AudioSource>()).Count(a => a.isPlaying && a.clip.name == clip);
-        }
-
         /// <summary>Quick Fight, both sides human with plain stats, after the intro.</summary>
         static void QuickFight(int javs, Action<GameMaster> more = null)
         {
@@ -147,7 +141,7 @@ namespace Tests
 
             P2.GetHit(attType, 0, P2.tr.Find(struck).position, 1, 0);
             Assert.Equal(breaks, jav.broken);
-            Assert.Equal(breaks ? 1 : 0, Playing("hitMat 4"));
+            Assert.Equal(breaks ? 1 : 0, Sounds().Count(c => c == "hitMat 4"));
             // A broken shaft stays in the body; the rest of the javelin comes loose.
             Assert.Equal(breaks, P2.tr.Find(stuckIn + "/Stuck") != null && jav.tr.parent == null);
         }

@@ -45,18 +45,6 @@ namespace Tests
             Engine.Frames(12);
         }
 
-        /// <summary>The clips playing on SoundManager's pool of effect sources.</summary>
-        public static List<string> Sounds()
-        {
-            List<string> playing = new List<string>();
-            for (int i = 0; i < 16; i++)
-            {
-                AudioSource s = Find("SoundManager/AudioSource" + i).GetComponent<AudioSource>();
-                if (s.isPlaying) playing.Add(s.clip.name);
-            }
-            return playing;
-        }
-
         static void UICamera()
         {
             GameObject cam = Obj("UICamera");

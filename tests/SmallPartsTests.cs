@@ -8,9 +8,7 @@ namespace Tests
     public class SmallPartsTests : EngineTest
     {
         /// <summary>The sound sources now playing the landing clip of a ragdoll torso (Land(1) = "land 3").</summary>
-        static int TorsoLandings() => Enumerable.Range(0, 16)
-            .Select(i => GameObject.Find("SoundManager").transform.Find("AudioSource" + i).GetComponent<AudioSource>())
-            .Count(a => a.isPlaying && a.clip.name == "land 3");
+        static int TorsoLandings() => Sounds().Count(c => c == "land 3");
 
         /// <summary>P2 falls in battle; its ragdoll torso is then placed at (x, y).</summary>
         static Transform Fallen(float x, float y)

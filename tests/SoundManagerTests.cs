@@ -8,8 +8,6 @@ namespace Tests
     {
         static SoundManager sm => SoundManager.instance;
 
-        static AudioSource Source(string name) => GameObject.Find("SoundManager").transform.Find(name).GetComponent<AudioSource>();
-
         static void Start(string options = "1,1,1,1,1")
         {
             PlayerPrefs.SetString("opt", options);

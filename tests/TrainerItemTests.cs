@@ -43,7 +43,7 @@ namespace Tests
             Reach(stone, P1);
             Assert.True(P1.cStats.health < 100);
             Assert.Equal("-" + (100 - P1.cStats.health), Text);
-            Assert.Equal(1, JavelinTests.Playing("hitMat 9"));
+            Assert.Single(Sounds(), "hitMat 9");
             Assert.False(stone.gameObject.activeSelf);
         }
 
@@ -76,7 +76,7 @@ namespace Tests
             Assert.False(stone.gameObject.activeSelf);
             Assert.Equal(100, P1.cStats.health);
             Assert.Contains("ImpS", Cm.Find("ConsumeFX2").GetComponent<Animator>().triggers);
-            Assert.Equal(1, JavelinTests.Playing("hitMat 9"));
+            Assert.Single(Sounds(), "hitMat 9");
         }
 
         /// <summary>Slip 1 (issue 9): the items still out when the battle ends must be disabled.</summary>

@@ -19,7 +19,7 @@ namespace Tests
             Assert.Equal(dummy.transform, jav.tr.parent);
             Assert.Equal(new[] { 2, (int)BP.Torso }, new[] { jav.stuckInPlayer, jav.stuckInBodyPart });
             Assert.True(jav.transform.Find("Stuck").gameObject.activeSelf);
-            Assert.Equal(1, JavelinTests.Playing("hitBody 4"));
+            Assert.Single(Sounds(), "hitBody 4");
         }
     }
 }

@@ -77,8 +77,7 @@ namespace Tests
 
         static GameObject Box(string name, Transform parent, float x, float y, float w, float h, int layer)
         {
-            GameObject go = Obj(name, parent, x, y);
-            go.AddComponent<BoxCollider2D>().size = new Vector2(w, h);
+            GameObject go = Button(name, parent, x, y, w, h);
             go.layer = layer;
             return go;
         }

@@ -65,9 +65,9 @@ namespace Host
         {
             ItemManager im = Obj<ItemManager>("ItemManager");
             im.races = 3;
-            im.roman = new ItemManager.Roman { torso = Sprites("roman torso", 3), head = Sprites("roman head", 12), upperArm = Sprites("roman upperArm", 3), lowerArm = Sprites("roman lowerArm", 3), legs = Sprites("roman legs", 3), feet = Sprites("roman feet", 3), name = Names("Roman", 12), strength = 8, endurance = 8, stamina = 5 };
-            im.gaul = new ItemManager.Gaul { torso = Sprites("gaul torso", 3), head = Sprites("gaul head", 12), upperArm = Sprites("gaul upperArm", 3), lowerArm = Sprites("gaul lowerArm", 3), legs = Sprites("gaul legs", 3), feet = Sprites("gaul feet", 3), name = Names("Gaul", 12), strength = 9, endurance = 7, stamina = 5 };
-            im.nubian = new ItemManager.Nubian { torso = Sprites("nubian torso", 3), head = Sprites("nubian head", 12), upperArm = Sprites("nubian upperArm", 3), lowerArm = Sprites("nubian lowerArm", 3), legs = Sprites("nubian legs", 3), feet = Sprites("nubian feet", 3), name = Names("Nubian", 12), strength = 7, endurance = 9, stamina = 5 };
+            im.roman = new ItemManager.Roman { torso = Sprites("roman torso", 3), head = Sprites("roman head", 4), upperArm = Sprites("roman upperArm", 3), lowerArm = Sprites("roman lowerArm", 3), legs = Sprites("roman legs", 3), feet = Sprites("roman feet", 3), name = Names("Roman", 12), strength = 8, endurance = 8, stamina = 5 };
+            im.gaul = new ItemManager.Gaul { torso = Sprites("gaul torso", 3), head = Sprites("gaul head", 4), upperArm = Sprites("gaul upperArm", 3), lowerArm = Sprites("gaul lowerArm", 3), legs = Sprites("gaul legs", 3), feet = Sprites("gaul feet", 3), name = Names("Gaul", 12), strength = 9, endurance = 7, stamina = 5 };
+            im.nubian = new ItemManager.Nubian { torso = Sprites("nubian torso", 3), head = Sprites("nubian head", 4), upperArm = Sprites("nubian upperArm", 3), lowerArm = Sprites("nubian lowerArm", 3), legs = Sprites("nubian legs", 3), feet = Sprites("nubian feet", 3), name = Names("Nubian", 12), strength = 7, endurance = 9, stamina = 5 };
 
             // Helmets 0-11 are hair and bare heads, 12-23 helmets (GameMaster.UnlockQFItems counts 12).
             im.helmet = new ItemManager.Helmet[24];

@@ -17,9 +17,9 @@ namespace Tests
         }
 
         [Theory]
-        [InlineData(0, new[] { 3, 3, 3, 3, 3, 3, 3, 3 })]
-        [InlineData(10, new[] { 6, 7, 8, 8, 8, 8, 8, 8 })]
-        [InlineData(20, new[] { 12, 12, 16, 14, 9, 8, 10, 10 })]
+        [InlineData(0, new[] { 1, 3, 3, 3, 3, 3, 3, 3 })]
+        [InlineData(10, new[] { 2, 7, 8, 8, 8, 8, 8, 8 })]
+        [InlineData(20, new[] { 4, 12, 16, 14, 9, 8, 10, 10 })]
         public void QuickFightItemsUnlockByTheSavedArcadeHighscore(int highscore, int[] counts)
         {
             PlayerPrefs.SetInt("ahs", highscore);
@@ -28,8 +28,8 @@ namespace Tests
 
             Assert.Equal(counts, gm.qfItemUnlocked);
             ItemManager im = ItemManager.instance;
-            int[] lengths = { 0, im.helmet.Length, im.armor.Length, im.weapon.Length, im.shield.Length, im.gloves.Length, im.pants.Length, im.shoes.Length };
-            for (int c = 1; c < 8; c++)
+            int[] lengths = { im.roman.head.Length, im.helmet.Length, im.armor.Length, im.weapon.Length, im.shield.Length, im.gloves.Length, im.pants.Length, im.shoes.Length };
+            for (int c = 0; c < 8; c++)
             {
                 for (int i = 0; i < lengths[c]; i++)  // helmets 12-23 fold onto 0-11
                 {

@@ -32,7 +32,7 @@ namespace Tests
             GameMaster gm = GameMaster.instance;
 
             Assert.Equal(2, gm.gameMode);
-            Assert.Equal(Enumerable.Repeat(3, 8), gm.qfItemUnlocked);
+            Assert.Equal(new[] { 1, 3, 3, 3, 3, 3, 3, 3 }, gm.qfItemUnlocked);
             foreach ((string card, CharacterStats saved) in new[] { ("SMP1Btn", gm.qfP1Stats), ("SMP2Btn", gm.qfP2Stats) })
             {
                 CharacterStats shown = Stats(S + card);

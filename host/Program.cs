@@ -5,16 +5,17 @@ using static Host.SceneKit;
 namespace Host
 {
     /// <summary>
-    /// The start: does Unity's part for the game's first scenes (0: the splash that loads the title
-    /// screen; 1: the title screen with the persistent managers), runs frames, taps the title screen
-    /// and prints what the game's code did. Usage: dotnet run --project host [PlayerPrefs folder]
+    /// The start: does Unity's part for every scene that GameMaster loads, starts at scene 0 (the splash
+    /// that loads the title screen with the persistent managers), runs frames, taps the title screen,
+    /// runs the scene that the game goes to and prints what the game's code did.
+    /// Usage: dotnet run --project host [PlayerPrefs folder]
     /// </summary>
     public static class Program
     {
         public static void Main(string[] args)
         {
             Engine.Reset(args.Length > 0 ? args[0] : null);
-            RegisterFirstScenes();
+            RegisterScenes();
             Engine.SceneLoaded += (name, built) => Console.WriteLine(built ? $"Scene loaded: {name}" : $"Scene asked for: {name} (this host does not build it)");
 
             Engine.LoadScene(0);
@@ -40,11 +41,14 @@ namespace Host
             Engine.SetTouches(new Touch(0, new Vector2(960, 540), TouchPhase.Began));
             Engine.Frame();
             Console.WriteLine($"Signed in: {Social.localUser.authenticated}");
-            Console.WriteLine($"Scene now: {Engine.sceneName}");
+            Console.WriteLine(NextSceneShows());
         }
 
-        /// <summary>Scene 0 (LoadUp) and scene 1 (Intro, the title screen) as the scripts look them up.</summary>
-        public static void RegisterFirstScenes()
+        /// <summary>
+        /// Scene 0 (LoadUp) and scene 1 (Intro, the title screen) as the scripts look them up, then the
+        /// menu scenes (MenuScenes) and the battle scenes (BattleScene).
+        /// </summary>
+        public static void RegisterScenes()
         {
             Engine.RegisterScene(0, "LoadUp", () =>
             {
@@ -63,6 +67,18 @@ namespace Host
                 Obj<SpriteRenderer>("SplashScreen");
                 Obj<Intro>("Intro");
             });
+            MenuScenes.Register();
+            BattleScene.Register();
+        }
+
+        /// <summary>Runs the scene that the title tap went to until it shows something, and says in one line what it shows.</summary>
+        public static string NextSceneShows()
+        {
+            // A second of frames; the tutorial's intro camera runs 4 s before its first chat line is typed.
+            Engine.RunFor(Engine.sceneName == "Tutorial" ? 6f : 1f);
+            return Engine.sceneName == "Tutorial"
+                ? $"Tutorial chat: \"{GameObject.Find("UICamera").transform.Find("Mode/ChatBox/CBText").GetComponent<TextMesh>().text.Replace('\n', ' ')}\""
+                : $"Main menu, selected mode: {GameObject.Find("MainMenus").transform.Find("MainMenu/MMGameModePlay/BtnText").GetComponent<TextMesh>().text}";
         }
 
         static void PrintFighter(string name)

@@ -1,7 +1,7 @@
 using Host;
 using UnityEngine;
 using Xunit;
-using static Tests.MenuScenes;
+using static Tests.Menus;
 
 namespace Tests
 {

@@ -2,7 +2,8 @@ using System.Linq;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
-using static Tests.BattleScene;
+using static Host.BattleScene;
+using static Tests.Battle;
 using static Tests.ModeUi;
 
 namespace Tests

@@ -1,4 +1,5 @@
 using System.Linq;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -15,7 +16,7 @@ namespace Tests
 
         static void Enter(int gore)
         {
-            BattleScene.Enter(2, gm => gm.option[0] = gore);
+            Battle.Enter(2, gm => gm.option[0] = gore);
             Engine.RunFor(5);
             arena = GameObject.Find("ArenaMaster").GetComponent<ArenaMaster>();
         }

@@ -1,3 +1,4 @@
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -21,7 +22,7 @@ namespace Tests
         [Fact]
         public void QuickFightGoesFromSkyToFollowingP1UnderCinemaBars()
         {
-            BattleScene.Enter(2);
+            Battle.Enter(2);
             Engine.Frame();
             Near(new Vector3(0, 3.5f, -13), Rig.position);
             Assert.True(Bar("BarTop").activeSelf);
@@ -43,7 +44,7 @@ namespace Tests
         [InlineData(0, 0, 0f)]
         public void ControllersChooseWhomTheCameraFollows(int c1, int c2, float x)
         {
-            BattleScene.Enter(2, gm => { gm.qfP1Controller = c1; gm.qfP2Controller = c2; });
+            Battle.Enter(2, gm => { gm.qfP1Controller = c1; gm.qfP2Controller = c2; });
             Engine.RunFor(5);
             Place(3, -3);
             Engine.RunFor(2);
@@ -56,7 +57,7 @@ namespace Tests
         [InlineData(9.5f, 9f, 7.5f, 2.03f, -9f, 10.3f, 30f)]     // at the edge: open field's x limit 9.5 - 2
         public void CameraWidensWithDistanceWithinTheArenaLimits(float p1x, float p2x, float x, float y, float z, float pitch, float fov)
         {
-            BattleScene.Enter(2, gm => gm.qfArena = 0);
+            Battle.Enter(2, gm => gm.qfArena = 0);
             Engine.RunFor(5);
             Place(p1x, p2x);
             Engine.RunFor(3);
@@ -68,7 +69,7 @@ namespace Tests
         [Fact]
         public void ArcadeIntroShotsThenFollowing()
         {
-            BattleScene.Enter(1);
+            Battle.Enter(1);
             Engine.Frame();
             Near(new Vector3(8.5f, 2.5f, -6), Rig.position);
             Assert.True(Bar("BarBottom").activeSelf);
@@ -90,7 +91,7 @@ namespace Tests
         [Fact]
         public void DeathCameraZoomsOnTheFallenThenTheWinnerIsShown()
         {
-            BattleScene.Enter(2);
+            Battle.Enter(2);
             Engine.RunFor(5);
             BattleScene.p2.Die(0);
             Engine.RunFor(1.5f);
@@ -107,7 +108,7 @@ namespace Tests
         [Fact]
         public void AHitShakesTheCameraWhichComesBackToRest()
         {
-            BattleScene.Enter(2);
+            Battle.Enter(2);
             Engine.RunFor(5);
             Vector3 rest = Cam.transform.position;
             CharacterMaster p2 = BattleScene.p2;

@@ -1,4 +1,5 @@
 using System.Linq;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -107,7 +108,7 @@ namespace Tests
         [InlineData(3, 1, "", false, false, 0)]
         public void EndBattleFreezesPicksTheWinnerDropsTheLosersJavelinsAndRaisesTheModesEvent(int mode, int team, string raised, bool p1Frozen, bool p2Frozen, int winner)
         {
-            BattleScene.Enter(mode);
+            Battle.Enter(mode);
             Engine.Frame();
             string got = "";
             Bm.careerBattleEnd += w => got = "career " + w;

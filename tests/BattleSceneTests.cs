@@ -1,3 +1,4 @@
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -12,7 +13,7 @@ namespace Tests
         [InlineData(3, "ChatBox")]
         public void EachBattleSceneStartsItsBattleAfterTheIntro(int mode, string shown)
         {
-            BattleScene.Enter(mode);
+            Battle.Enter(mode);
             Assert.Equal(BattleScene.scenes[mode], Engine.sceneName);
             Engine.Frame();
             Assert.Null(GameObject.Find(shown));

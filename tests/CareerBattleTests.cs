@@ -1,8 +1,10 @@
 using System.Collections.Generic;
+using Host;
 using UnityEngine;
 using Xunit;
 using static Host.SceneKit;
-using static Tests.BattleScene;
+using static Host.BattleScene;
+using static Tests.Battle;
 using static Tests.ModeUi;
 
 namespace Tests

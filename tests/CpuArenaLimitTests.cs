@@ -1,3 +1,4 @@
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -11,7 +12,7 @@ namespace Tests
         [InlineData(-11f, 1)] // past the -x limit
         public void CpuFighterOnP1SideTurnsBackIntoTheArena(float x, int way)
         {
-            BattleScene.Enter(2, gm => { gm.qfP1Controller = 0; gm.qfP1Stats.name = gm.qfP2Stats.name = "X"; });
+            Battle.Enter(2, gm => { gm.qfP1Controller = 0; gm.qfP1Stats.name = gm.qfP2Stats.name = "X"; });
             Engine.Frame();
             BattleScene.p1.tr.position = new Vector3(x, 0, 0);
             Engine.RunFor(2.5f);

@@ -12,7 +12,7 @@ namespace Tests
         /// <summary>Enters, places the fighters before the battle starts (at 2 s) and runs into the fight.</summary>
         static void Fight(float p1x, float p2x, int javs = 3, bool windUp = false)
         {
-            BattleScene.Enter(2, gm => gm.qfThrowables = javs);
+            Battle.Enter(2, gm => gm.qfThrowables = javs);
             Engine.Frame();
             BattleScene.p1.tr.position = new Vector3(p1x, 0, 0);
             BattleScene.p2.tr.position = new Vector3(p2x, 0, 0);
@@ -38,7 +38,7 @@ namespace Tests
         [Fact]
         public void TheCpuHopsTowardItsEnemyAndThrowsAJavelin()
         {
-            BattleScene.Enter(2);
+            Battle.Enter(2);
             Engine.RunFor(4);
             CharacterMaster p2 = BattleScene.p2;
             Assert.True(p2.cMotor.rb.velocity.x > 1);

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -15,7 +16,7 @@ namespace Tests
         /// <summary>Both fighters: strength and endurance 8, armour 2 (2), helmet 12 (4), gloves, pants, shoes 2 (1), weapon 1 (slash, metal, melee 3, range 0.85), no shield.</summary>
         public static void Start(int gore = 0, Action<GameMaster> setup = null)
         {
-            BattleScene.Enter(2, gm =>
+            Battle.Enter(2, gm =>
             {
                 gm.qfP2Controller = 1;
                 gm.option[0] = gore;

@@ -1,3 +1,4 @@
+using Host;
 using UnityEngine;
 using Xunit;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -23,7 +24,7 @@ namespace Tests
         /// <summary>Quick Fight, both sides human with plain stats, after the intro.</summary>
         static void QuickFight(int javs, Action<GameMaster> more = null)
         {
-            BattleScene.Enter(2, gm =>
+            Battle.Enter(2, gm =>
             {
                 gm.qfThrowables = javs;
                 gm.qfP1Controller = gm.qfP2Controller = 1;
@@ -61,10 +62,10 @@ namespace Tests
         {
             QuickFight(3);
             Transform btn = BattleScene.ui.Find("P1ThrowBtn");
-            BattleScene.Tap(btn);
+            Battle.Tap(btn);
             Throwable jav = Javelins()[0];
             Assert.Equal("P1/Torso/UpperArmLeft/LowerArmLeft/HandLeft", Path(jav.tr.parent));
-            BattleScene.Tap(btn, TouchPhase.Ended);
+            Battle.Tap(btn, TouchPhase.Ended);
             Engine.RunFor(0.6f);
 
             Vector2 v = jav.GetComponent<Rigidbody2D>().velocity;
@@ -83,7 +84,7 @@ namespace Tests
         [InlineData(3, 3, 0, 0)] // Tutorial: none
         public void EachSideStartsWithTheJavelinsAllottedOnItsBack(int mode, int qf, int p1, int p2)
         {
-            BattleScene.Enter(mode, gm => gm.qfThrowables = qf);
+            Battle.Enter(mode, gm => gm.qfThrowables = qf);
             Engine.Frames(2);
             Assert.Equal(new[] { p1, p2 }, new[] { Tm.p1Javs, Tm.p2Javs });
             foreach ((CharacterMaster f, int n) in new[] { (P1, p1), (P2, p2) })
@@ -98,7 +99,7 @@ namespace Tests
         [Fact]
         public void CpuDrawsAndThrowsAJavelinWithinRange()
         {
-            BattleScene.Enter(2, gm => { gm.qfThrowables = 1; gm.qfP1Controller = 1; gm.qfP1Stats.name = gm.qfP2Stats.name = "X"; });
+            Battle.Enter(2, gm => { gm.qfThrowables = 1; gm.qfP1Controller = 1; gm.qfP1Stats.name = gm.qfP2Stats.name = "X"; });
             Engine.RunFor(4.5f);
             Throwable jav = Javelins()[1];
             Assert.True(jav.active && jav.dir == 1 && jav.GetComponent<Rigidbody2D>().velocity.x > 0);
@@ -196,7 +197,7 @@ namespace Tests
         [Fact]
         public void DeadFightersJavelinsDropAndLeaveTheirSlots()
         {
-            BattleScene.Enter(1, gm => gm.aHasPlayed = true);
+            Battle.Enter(1, gm => gm.aHasPlayed = true);
             Engine.RunFor(0.5f);
             Throwable[] javs = Javelins().Skip(3).Take(3).ToArray();
             foreach (Throwable j in javs) Rest(j, P2.tr.position);

@@ -3,7 +3,7 @@ using System.Linq;
 using Host;
 using UnityEngine;
 using Xunit;
-using static Tests.MenuScenes;
+using static Tests.Menus;
 
 namespace Tests
 {

@@ -1,7 +1,8 @@
 using GoogleMobileAds.Api;
 using UnityEngine;
 using Xunit;
-using static Tests.BattleScene;
+using static Host.BattleScene;
+using static Tests.Battle;
 
 namespace Tests
 {

@@ -1,6 +1,7 @@
 using UnityEngine;
 using Xunit;
-using static Tests.BattleScene;
+using static Host.BattleScene;
+using static Tests.Battle;
 using static Tests.ModeUi;
 
 namespace Tests

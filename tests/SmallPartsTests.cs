@@ -1,4 +1,5 @@
 using System.Linq;
+using Host;
 using UnityEngine;
 using Xunit;
 using static Host.SceneKit;
@@ -13,7 +14,7 @@ namespace Tests
         /// <summary>P2 falls in battle; its ragdoll torso is then placed at (x, y).</summary>
         static Transform Fallen(float x, float y)
         {
-            BattleScene.Enter(2);
+            Battle.Enter(2);
             Engine.RunFor(3);
             BattleScene.p2.Die(0);
             Transform torso = GameObject.Find("P2Ragdoll").transform.Find("Torso");
@@ -48,7 +49,7 @@ namespace Tests
         [Fact]
         public void RandomStartSetsTheAnimatorsAtRandomPointsAndSpeeds()
         {
-            BattleScene.Enter(2);
+            Battle.Enter(2);
             Animator[] crowd = new Animator[3];
             Engine.Build(() =>
             {

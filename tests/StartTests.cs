@@ -7,12 +7,12 @@ namespace Tests
     public class StartTests : EngineTest
     {
         [Theory]
-        [InlineData("0,0", "Tutorial", "music 0")]
-        [InlineData("0,1", "MainMenus", "music 1")]
-        public void SplashLoadsTheTitleScreenWhoseTapAsksForTheNextScene(string savedStats, string next, string track)
+        [InlineData("0,0", "Tutorial", "music 0", "Tutorial chat: \"So... You want to learn the ways of the Gladihopper, huh?\"")]
+        [InlineData("0,1", "MainMenus", "music 1", "Main menu, selected mode: ARCADE")]
+        public void SplashLoadsTheTitleScreenWhoseTapOpensTheNextScene(string savedStats, string next, string track, string shown)
         {
             PlayerPrefs.SetString("stats", savedStats);
-            Program.RegisterFirstScenes();
+            Program.RegisterScenes();
             Engine.LoadScene(0);
             Assert.Equal("LoadUp", Engine.sceneName);
 
@@ -41,6 +41,7 @@ namespace Tests
             Engine.Frame();
             Assert.True(Social.localUser.authenticated);
             Assert.Equal(next, Engine.sceneName);
+            Assert.Equal(shown, Program.NextSceneShows());
         }
     }
 }

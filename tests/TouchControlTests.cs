@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -8,7 +9,7 @@ namespace Tests
     {
         static void Fight(int p2Controller = 0, int tolerance = 1)
         {
-            BattleScene.Enter(2, gm => { gm.qfP2Controller = p2Controller; gm.option[1] = tolerance; });
+            Battle.Enter(2, gm => { gm.qfP2Controller = p2Controller; gm.option[1] = tolerance; });
             Engine.RunFor(3);
         }
 
@@ -79,12 +80,12 @@ namespace Tests
             Fight();
             CharacterMaster p1 = BattleScene.p1;
             Transform btn = GameObject.Find("P1ThrowBtn").transform;
-            BattleScene.Tap(btn, TouchPhase.Began, 2);
+            Battle.Tap(btn, TouchPhase.Began, 2);
             Engine.RunFor(1);
             Assert.Equal("LPrep5", Last(Torso(p1)));
             Assert.Equal(2, p1.javs);
             Assert.Null(GameObject.Find("JumpJoystick"));
-            BattleScene.Tap(btn, TouchPhase.Ended, 2);
+            Battle.Tap(btn, TouchPhase.Ended, 2);
             Engine.Frame();
             Assert.Equal("LAtt5", Last(Torso(p1)));
         }
@@ -136,7 +137,7 @@ namespace Tests
         public void PausedControlsDoNothing()
         {
             Fight();
-            BattleScene.Tap(BattleScene.ui.Find("Mode/InGameBtns/PauseBtn"), TouchPhase.Began, 3);
+            Battle.Tap(BattleScene.ui.Find("Mode/InGameBtns/PauseBtn"), TouchPhase.Began, 3);
             Assert.Empty(New(BattleScene.p1, () =>
             {
                 Touches((1, 1500, TouchPhase.Began));

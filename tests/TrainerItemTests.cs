@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Host;
 using UnityEngine;
 using Xunit;
 
@@ -17,7 +18,7 @@ namespace Tests
         /// <summary>Arcade after the short intro; `place` runs once the fighters are spawned, before the trainers start.</summary>
         static void Arcade(Action<GameMaster> setup = null, Action place = null)
         {
-            BattleScene.Enter(1, gm => { gm.aHasPlayed = true; setup?.Invoke(gm); });
+            Battle.Enter(1, gm => { gm.aHasPlayed = true; setup?.Invoke(gm); });
             Engine.Frame();
             place?.Invoke();
             Engine.RunFor(0.6f);

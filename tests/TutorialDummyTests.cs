@@ -8,7 +8,7 @@ namespace Tests
         [Fact]
         public void JavelinHittingTheDummySticksInItsTorsoOnceWithTheStrawSound()
         {
-            BattleScene.Enter(3);
+            Battle.Enter(3);
             Engine.RunFor(1f);
             GameObject dummy = GameObject.Find("Dummy");
             Throwable jav = JavelinTests.Javelins()[0];

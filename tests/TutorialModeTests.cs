@@ -1,6 +1,8 @@
+using Host;
 using UnityEngine;
 using Xunit;
-using static Tests.BattleScene;
+using static Host.BattleScene;
+using static Tests.Battle;
 using static Tests.ModeUi;
 
 namespace Tests
@@ -34,7 +36,7 @@ namespace Tests
         [Fact]
         public void AFirstVisitTeachesMovingStanceAndStrikingThenTheMenuMarksItDoneAndTheNextVisitIsPractice()
         {
-            Enter(3, gm => Engine.RegisterScene(2, "MainMenus", MenuScenes.MainMenus));
+            Enter(3, gm => MenuScenes.Register());
             Engine.RunFor(6f);
             Assert.Equal("So... You want to learn the\nways of the Gladihopper, huh?", Text(Chat));
             Confirm(2f);

@@ -1,9 +1,7 @@
-using System;
-using Host;
 using UnityEngine;
 using static Host.SceneKit;
 
-namespace Tests
+namespace Host
 {
     /// <summary>
     /// The battle scenes (CareerBattle, ArcadeBattle, QuickFightBattle, Tutorial) as the scripts look
@@ -29,27 +27,6 @@ namespace Tests
                 int mode = i;
                 Engine.RegisterScene(20 + i, scenes[i], () => Build(mode));
             }
-        }
-
-        /// <summary>
-        /// Enters a battle as the game does: the persistent managers, then GameMaster.ToBattleScene(mode),
-        /// and one frame, after which the scene is built and awake (Start runs on the next frame).
-        /// `setup` may change GameMaster before the switch (e.g. qfThrowables, aHasPlayed, stat).
-        /// </summary>
-        public static void Enter(int mode, Action<GameMaster> setup = null)
-        {
-            Managers.Make();
-            Register();
-            setup?.Invoke(GameMaster.instance);
-            GameMaster.instance.ToBattleScene(mode);
-            Engine.Frame();
-        }
-
-        /// <summary>Touches the object at its position through the UI camera, for one frame.</summary>
-        public static void Tap(Transform target, TouchPhase phase = TouchPhase.Began, int finger = 0)
-        {
-            Engine.SetTouches(new Touch(finger, ui.GetComponent<Camera>().WorldToScreenPoint(target.position), phase));
-            Engine.Frame();
         }
 
         /// <summary>Finds or makes each object along the path below the root; the last one goes to (x, y).</summary>

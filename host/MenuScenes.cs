@@ -1,48 +1,20 @@
-using System;
-using System.Collections.Generic;
-using Host;
 using UnityEngine;
 using static Host.SceneKit;
 
-namespace Tests
+namespace Host
 {
     /// <summary>
     /// The three menu scenes as their scripts look them up (UI units; buttons carry their own box
-    /// collider), and the taps that tests give them.
+    /// collider).
     /// </summary>
     public static class MenuScenes
     {
-        /// <summary>The managers, the menu scenes, then the menu of this game mode (-1 main) as the game reaches it.</summary>
-        public static void Open(int gameMode, Action before = null)
+        /// <summary>A builder for each menu scene that has a script (CareerMenus has none and stays unbuilt).</summary>
+        public static void Register()
         {
-            Managers.Make();
             Engine.RegisterScene(2, "MainMenus", MainMenus);
             Engine.RegisterScene(3, "ArcadeMenus", ArcadeMenus);
             Engine.RegisterScene(4, "QuickFightMenus", QuickFightMenus);
-            before?.Invoke();
-            GameMaster.instance.ToMenuScene(gameMode);
-            Engine.Frames(2);  // the switch, then the scene's Start
-        }
-
-        /// <summary>"Root/child/..." from an active root object; the children may be inactive.</summary>
-        public static Transform Find(string path)
-        {
-            int cut = path.IndexOf('/');
-            Transform root = GameObject.Find(cut < 0 ? path : path.Substring(0, cut)).transform;
-            return cut < 0 ? root : root.Find(path.Substring(cut + 1));
-        }
-
-        public static string Text(string path) => Find(path).GetComponent<TextMesh>().text;
-
-        public static bool Active(string path) => Find(path).gameObject.activeSelf;
-
-        /// <summary>A touch at the object's world position, then frames for slides to end.</summary>
-        public static void Tap(string path, TouchPhase phase = TouchPhase.Began) => Tap(Find(path).position, phase);
-
-        public static void Tap(Vector2 at, TouchPhase phase = TouchPhase.Began)
-        {
-            Engine.SetTouches(new Touch(0, at, phase));
-            Engine.Frames(12);
         }
 
         static void UICamera()
@@ -75,7 +47,7 @@ namespace Tests
             return button;
         }
 
-        public static void MainMenus()
+        static void MainMenus()
         {
             UICamera();
             Transform root = Obj("MainMenus").transform;

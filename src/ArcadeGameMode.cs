@@ -666,7 +666,7 @@ public class ArcadeGameMode : MonoBehaviour {
     updatingScore = true;
     updatingScoreTimer = 0f;
     // Sets the start state of the pop animation that Update eases toward scale 1 and height 2.4.
-    scoreTextTr.localPosition = Vector3.up * 2.2f;
+    scoreTextTr.localPosition = Vector3.up * 2.3f;
   }
 
   /// <summary>

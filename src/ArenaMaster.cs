@@ -81,8 +81,9 @@ public class ArenaMaster : MonoBehaviour
 				lastSpawnedBlood = 0;
 			}
 			bloodStainLevel [lastSpawnedBlood] = 0;
-			// A reused stain keeps its old alpha, since only the sprite and position are reset
-			// here.
+			// A reused stain starts again at the first level's alpha.
+			bloodStainColor.a = 0.7f;
+			bloodStainSr [lastSpawnedBlood].color = bloodStainColor;
 			bloodStainSr [lastSpawnedBlood].sprite = bloodStainSprite [bloodStainVariation[lastSpawnedBlood]*3];
 			bloodStainPos.x = _xPos + -0.3f * _dir;
 			bloodStainPos.z = Random.Range (-0.3f, 0.3f);

@@ -421,11 +421,10 @@ public class BattleHUD : MonoBehaviour {
                 }
             }
             // The ratio is taken against the shield value given on the first call, so _firstTime
-            // must come first. If that value is 0 and a later call is made, the division by zero
-            // gives NaN or infinity: NaN falls to the full sprite and infinity falls to the full
-            // sprite too.
+            // must come first. No shield left shows no icon, also for a fighter who started
+            // without one.
             float scale = (float)_shieldHealth / (float)p1ShieldHealth;
-            if (scale <= 0f) {
+            if (_shieldHealth <= 0) {
                 shieldHealthSr[0].sprite = null;
             }
             else if (scale <= 0.25f) {
@@ -450,7 +449,7 @@ public class BattleHUD : MonoBehaviour {
                 }
             }
             float scale = (float)_shieldHealth / (float)p2ShieldHealth;
-            if (scale <= 0f) {
+            if (_shieldHealth <= 0) {
                 shieldHealthSr[1].sprite = null;
             }
             else if (scale <= 0.25f) {
@@ -513,11 +512,12 @@ public class BattleHUD : MonoBehaviour {
             bloodSplatterCam.gameObject.SetActive(true);
             bloodSplatterCam.position = _pos;
             bloodSplatterCamAnim.SetTrigger("on");
-            // Each splash starts its own half-second timer. An earlier timer can switch off a
-            // splash that was started later.
-            StartCoroutine(BloodSplatterCamEnum());
+            // Each splash restarts the half-second timer, so an earlier one can't cut it short.
+            if (bloodSplatterEnum != null) StopCoroutine(bloodSplatterEnum);
+            bloodSplatterEnum = StartCoroutine(BloodSplatterCamEnum());
         }
     }//BloodSplatterCam
+    private Coroutine bloodSplatterEnum;
     private IEnumerator BloodSplatterCamEnum() {
         yield return new WaitForSeconds(0.5f);
         bloodSplatterCam.gameObject.SetActive(false);

@@ -11,7 +11,7 @@ public class Consumable : MonoBehaviour {
     private SpriteRenderer sr;
 
     // Parameters
-    private int target;
+    public int target;
     private int collTarget;
     private Transform targetTr;
     [SerializeField]

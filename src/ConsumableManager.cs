@@ -137,8 +137,8 @@ public class ConsumableManager : MonoBehaviour
 	{
 		for (int i = 0; i < consumable.Length; i++)
 		{
-			// The team argument is not checked, so a match from either side returns true.
-			if (consumable[i].type == type && consumable[i].spawned)
+			// Wine and shields are aimed at their own team.
+			if (consumable[i].type == type && consumable[i].spawned && consumable[i].target == team)
 			{
 				return true;
 			}

@@ -96,13 +96,12 @@ public class Intro : MonoBehaviour {
 	
     void Update ()
     {
-        // Every new touch this frame calls LoadGame, so two fingers landing together load twice;
-        // gameLoading is set but never checked here.
+        // The first new touch calls LoadGame; later touches are ignored once the game is loading.
         for (int i = 0; i < Input.touches.Length; i++)
         {
             touch = Input.GetTouch(i);
         
-            if (touch.phase == TouchPhase.Began)
+            if (touch.phase == TouchPhase.Began && !gameLoading)
             {
                 SoundManager.instance.UISound(8);
                 LoadGame();

@@ -1241,7 +1241,7 @@ public class QuickFightMenus : MonoBehaviour
 			// The bands nest from narrowest to widest, so the first match wins. Sprite 0 means
 			// nearly even; sprite 3 covers any share at or beyond 0.75 or 0.25, including exactly
 			// 0.25 and 0.75.
-			if (per < 0.54f && per > 0.44f) {
+			if (per < 0.54f && per > 0.46f) {
 				bopIndSr.sprite = bopIndSprite[0];
 			} else if (per < 0.65f && per > 0.35f) {
 				bopIndSr.sprite = bopIndSprite[1];

@@ -82,7 +82,7 @@ public class SoundManager : MonoBehaviour {
 		if (musicOn) {
 			if (m != musicPlaying) {
 				musicPlaying = m;
-				StartCoroutine (FadeToNewMusic ());
+				fadeMusicEnum = StartCoroutine (FadeToNewMusic ());
 			}
 			else if (!musicSource.isPlaying) {
 				FadeInMusic ();
@@ -91,8 +91,7 @@ public class SoundManager : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// This coroutine is not stored in fadeMusicEnum, so a later fade in or out cannot stop it, and
-	/// two quick track changes run two of these at once.
+	/// Stored in fadeMusicEnum like the other fades, so a later track change or fade stops it.
 	/// </summary>
 	IEnumerator FadeToNewMusic () {
 		if (fadeMusicEnum != null) {
@@ -107,10 +106,12 @@ public class SoundManager : MonoBehaviour {
 			yield return new WaitForEndOfFrame ();
 		}
 		// Volume is set back to 0.3 before playing, so the new track starts at full level with no
-		// fade in.
+		// fade in. Music turned off meanwhile keeps the new clip unplayed.
 		musicSource.volume = 0.3f;
 		musicSource.clip = music [musicPlaying];
-		musicSource.Play ();
+		if (musicOn) {
+			musicSource.Play ();
+		}
 	}
 
 	public void FadeInMusic () {
@@ -144,10 +145,10 @@ public class SoundManager : MonoBehaviour {
 
 	IEnumerator FadeOutMusicEnum () {
 		float t = 0f;
+		float volume = musicSource.volume;
 		while (t < 1f) {
-			// Starts from 0.4, the level ToggleMusic sets, rather than 0.3, so a fade out after a
-			// fade in jumps up before falling.
-			musicSource.volume = Mathf.Lerp (0.4f, 0f, t);
+			// Starts from the level playing now, so there is no jump before the fall.
+			musicSource.volume = Mathf.Lerp (volume, 0f, t);
 			t += Time.unscaledDeltaTime;
 			yield return new WaitForEndOfFrame ();
 		}

@@ -48,6 +48,8 @@ public class Throwable : MonoBehaviour {
 	private Vector2 pickPos;
 	private Quaternion pickRot;
 	private Transform picker;
+	private Vector3 stuckPos;
+	private Quaternion stuckRot;
 
 	// ------------------------------------------------------------------------
 
@@ -61,6 +63,8 @@ public class Throwable : MonoBehaviour {
 		stuckTr = stuckGo.GetComponent<Transform>();
 		stuckSr = stuckGo.GetComponent<SpriteRenderer>();
 		tipSr = tr.Find("Stuck/Tip").GetComponent<SpriteRenderer>();
+		stuckPos = stuckTr.localPosition;
+		stuckRot = stuckTr.localRotation;
 
 		// The javelin must be a child of the ThrowableManager object when it wakes, as the manager
 		// is found through the parent.
@@ -349,6 +353,10 @@ public class Throwable : MonoBehaviour {
 		beingPicked = false;
 		inInventory = false;
 		tr.parent = null;
+		// A shaft that broke off comes back from the body it stayed in.
+		stuckTr.parent = tr;
+		stuckTr.localPosition = stuckPos;
+		stuckTr.localRotation = stuckRot;
 		// Parked at y 10 and deactivated until reused.
 		tr.position = Vector2.up * 10f;
 		gameObject.SetActive (false);

@@ -803,7 +803,10 @@ public class TutorialGameMode : MonoBehaviour
             tutPauseInstr.SetActive(true);
             // Replays the hint hand animation that matches the step, since pausing left it
             // mid-play.
-            if (tutPhase == 1 || tutPhase == 3)
+            if (tutPhase == 0)
+            {
+                tutHandAnim.SetTrigger("ms");
+            } else if (tutPhase == 1 || tutPhase == 3)
             {
                 tutHandAnim.SetTrigger("t");
             } else if (tutPhase == 2)

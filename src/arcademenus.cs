@@ -268,7 +268,7 @@ public class ArcadeMenus : MonoBehaviour {
         smAttRating.text = cStats.GetAttackRating().ToString();
         smDefRating.text = cStats.GetDefenseRating().ToString();
         GameMaster.instance.aPlayerStats.PasteCharacterStats(cStats);
-        // Every character change resets the description back to the first story page.
+        // Every character change redraws the page on show, so it tells of the new race.
         LoadStoryPage(0);
     }
 }

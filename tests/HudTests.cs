@@ -81,7 +81,8 @@ namespace Tests
             Assert.False(Ui("BloodSplatterCam").gameObject.activeSelf);
         }
 
-        // The icon shows the share of the shield's first health left: above 3/4, 1/2, 1/4, then none.
+        // The icon shows the share of the shield's first health left: above 3/4, 1/2, 1/4, then none;
+        // a fighter who started with no shield gets none.
         [Theory]
         [InlineData(1, 40, 40, "shieldHealth 0")]
         [InlineData(1, 40, 30, "shieldHealth 1")]
@@ -89,12 +90,13 @@ namespace Tests
         [InlineData(1, 40, 10, "shieldHealth 3")]
         [InlineData(2, 40, 0, null)]
         [InlineData(1, -1, -1, null)]
+        [InlineData(2, 0, 0, null)]
         public void TheShieldIconShowsTheShieldsCondition(int p, int start, int now, string sprite)
         {
             Duel.Start();
             if (p == 1) Hud.SetP1StartHealth(100, 100, start);
             else Hud.SetP2StartHealth(100, 100, start);
-            if (now != start) Hud.SetShieldHealth(p, now);
+            Hud.SetShieldHealth(p, now);
             Assert.Equal(sprite, Duel.Sprite(BattleScene.ui, "HUD/P" + p + "Health/ShieldHealth"));
         }
 

@@ -145,6 +145,9 @@ namespace Tests
             Assert.Equal(breaks ? 1 : 0, Sounds().Count(c => c == "hitMat 4"));
             // A broken shaft stays in the body; the rest of the javelin comes loose.
             Assert.Equal(breaks, P2.tr.Find(stuckIn + "/Stuck") != null && jav.tr.parent == null);
+            // Back in the pool, the javelin has its shaft again.
+            jav.Despawn();
+            Assert.Same(jav.tr, jav.tr.Find("Stuck")?.parent);
         }
 
         [Theory]

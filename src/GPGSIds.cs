@@ -1,15 +1,3 @@
-using EZCameraShake;
-using GooglePlayGames.BasicApi;
-using GooglePlayGames;
-using GooglePlayGames.BasicApi.SavedGame;
-using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.UI;
-using UnityEngine.SocialPlatforms;
-using GooglePlayGames.BasicApi.Multiplayer;
-using GoogleMobileAds.Common;
-using GoogleMobileAds.Api;
-
 /// <summary>
 /// Identifiers passed to Google Play Games. Each must match the achievement or leaderboard id
 /// registered in the Play Console.

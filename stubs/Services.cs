@@ -1,7 +1,7 @@
 // Plain stand-ins of services that can't run here: Unity's Social API with Google Play Games
 // (a sign-in stand-in: signs a local player in, keeps what is reported, shows no UI) and Google
 // Mobile Ads (an ad stand-in: an interstitial loads at once and closes as soon as it is shown).
-// The namespaces that the scripts only name in using lines hold nothing but a marker, as a namespace
+// The namespace that the scripts only name in a using line holds nothing but a marker, as a namespace
 // needs a type to reach another assembly. Not the makers' code.
 using System;
 using System.Collections.Generic;
@@ -67,8 +67,6 @@ namespace UnityEngine
     }
 }
 
-namespace UnityEngine.UI { internal static class NamespaceMarker { } }
-
 namespace GooglePlayGames
 {
     public class PlayGamesPlatform
@@ -82,11 +80,7 @@ namespace GooglePlayGames
     }
 }
 
-namespace GooglePlayGames.BasicApi { internal static class NamespaceMarker { } }
-namespace GooglePlayGames.BasicApi.SavedGame { internal static class NamespaceMarker { } }
-namespace GooglePlayGames.BasicApi.Multiplayer { internal static class NamespaceMarker { } }
 namespace GoogleMobileAds { internal static class NamespaceMarker { } }
-namespace GoogleMobileAds.Common { internal static class NamespaceMarker { } }
 
 namespace GoogleMobileAds.Api
 {

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests
 {
-    /// <summary>Slip 2 (issue 9): a CPU fighter on P1's side past an arena limit turns back in.</summary>
+    /// <summary>A CPU fighter on P1's side past an arena limit turns back in.</summary>
     public class CpuArenaLimitTests : EngineTest
     {
         [Theory]

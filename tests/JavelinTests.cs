@@ -196,7 +196,7 @@ namespace Tests
             Assert.Equal(picked ? javs + 1 : javs, P1.javs);
         }
 
-        /// <summary>Slip 3 (issue 9): a dead fighter's dropped javelins must leave its slots.</summary>
+        /// <summary>A dead fighter's dropped javelins must leave its slots.</summary>
         [Fact]
         public void DeadFightersJavelinsDropAndLeaveTheirSlots()
         {

@@ -80,7 +80,7 @@ namespace Tests
             Assert.Single(Sounds(), "hitMat 9");
         }
 
-        /// <summary>Slip 1 (issue 9): the items still out when the battle ends must be disabled.</summary>
+        /// <summary>The items still out when the battle ends must be disabled.</summary>
         [Fact]
         public void BattleEndStopsTheTrainersAndDisablesTheirItems()
         {

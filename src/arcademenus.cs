@@ -233,8 +233,8 @@ public class ArcadeMenus : MonoBehaviour {
     /// race-0 loadout is built whatever dir is.
     /// </summary>
     private void LoadCharacter(int dir) {
-        // Works on a copy of the arcade stats in cStats, and line 234 writes the result back. Both
-        // lines are needed for a cycled race to persist.
+        // Works on a copy of the arcade stats in cStats, and the paste at the end writes the result
+        // back. Both lines are needed for a cycled race to persist.
         cStats.PasteCharacterStats(GameMaster.instance.aPlayerStats);
         if(cStats.name == string.Empty) {
             cStats.ArcadePlayerLoadout(0);

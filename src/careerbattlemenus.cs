@@ -68,7 +68,7 @@ public class CareerBattleMenus : MonoBehaviour {
 
     StartCareerBattle();
     // Subscribed after the battle coroutine starts. The handler is never removed in this class.
-    battleMaster.careerBattleEnd += new System.Action<int>(OnCareerBattleEnd);
+    battleMaster.careerBattleEnd += OnCareerBattleEnd;
 
     GameMaster.instance.FadeIn(4f);
   }

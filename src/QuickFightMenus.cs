@@ -1145,7 +1145,7 @@ public class QuickFightMenus : MonoBehaviour
 			for (int i = 0; i < arenaGo.Length; i++) {
 				if (i == arIndex) {
 					if (!arenaGo[i].activeSelf) { arenaGo[i].SetActive(true); }
-					cam.backgroundColor = (Color)GameMaster.instance.arenaBgColor[arIndex];
+					cam.backgroundColor = GameMaster.instance.arenaBgColor[arIndex];
 				} else {
 					if (arenaGo[i].activeSelf) { arenaGo[i].SetActive(false); }
 				}

@@ -600,13 +600,13 @@ public class QuickFightMenus : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Sets whether touch controls fighter p. The first fighter to join is labelled "Player 1" and
-	/// the second "Player 2". Controller value 1 means joined and 0 means not joined.
+	/// Sets whether touch controls fighter _player. The first fighter to join is labelled
+	/// "Player 1" and the second "Player 2". Controller value 1 means joined and 0 means not joined.
 	/// </summary>
-	private void AssignTouchPlayer(int p, bool b)
+	private void AssignTouchPlayer(int _player, bool _join)
 	{
-		if (p == 1) {
-			if (b) {
+		if (_player == 1) {
+			if (_join) {
 				if (GameMaster.instance.qfP2Controller != 1) {
 					smP1ControlBtnText.text = "Player 1";
 				} else {
@@ -623,8 +623,8 @@ public class QuickFightMenus : MonoBehaviour
 				smP1ControlBtnText.color = semiTransparent;
 				GameMaster.instance.qfP1Controller = 0;
 			}
-		} else if (p == 2) {
-			if (b) {
+		} else if (_player == 2) {
+			if (_join) {
 				if (GameMaster.instance.qfP1Controller != 1) {
 					smP2ControlBtnText.text = "Player 1";
 				} else {

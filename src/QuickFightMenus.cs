@@ -746,7 +746,7 @@ public class QuickFightMenus : MonoBehaviour
                 curRace = cmCharacterStats.race;
                 curItem = cmCharacterStats.head;
             }
-			string s = string.Empty;
+			string randomName = string.Empty;
 			// Heads are browsed as one chain across three races: 0, then 1, then 2, then back to
 			// 0. This total counts every race's heads, while curItem stays an index within the
 			// current race.
@@ -859,13 +859,13 @@ public class QuickFightMenus : MonoBehaviour
 				if (!(cmCharacterStats.race == curRace && cmCharacterStats.head == curItem)) {
 					// Pick and assign name if we're actively trying to scroll...
 					if (_dir != 0) {
-						if (curRace == 0) { s = ItemManager.instance.roman.name[Random.Range(0, ItemManager.instance.roman.name.Length)]; }
-						else if (curRace == 1) { s = ItemManager.instance.gaul.name[Random.Range(0, ItemManager.instance.gaul.name.Length)]; }
-						else if (curRace == 2) { s = ItemManager.instance.nubian.name[Random.Range(0, ItemManager.instance.nubian.name.Length)]; }
-						cmCharName.text = s;
+						if (curRace == 0) { randomName = ItemManager.instance.roman.name[Random.Range(0, ItemManager.instance.roman.name.Length)]; }
+						else if (curRace == 1) { randomName = ItemManager.instance.gaul.name[Random.Range(0, ItemManager.instance.gaul.name.Length)]; }
+						else if (curRace == 2) { randomName = ItemManager.instance.nubian.name[Random.Range(0, ItemManager.instance.nubian.name.Length)]; }
+						cmCharName.text = randomName;
 					}
 					// Assign name, set equipped head to current item.
-					cmCharacterStats.name = s;
+					cmCharacterStats.name = randomName;
 					cmCharacterStats.race = curRace;
 					cmCharacterStats.head = curItem;
 					// Changing race also re-rolls torso and upper arm from that race, so the body

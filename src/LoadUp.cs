@@ -23,22 +23,22 @@ public class LoadUp : MonoBehaviour {
 
         Vector3 vigPos = Vector3.zero;
 
-        // Vignette corners follow the aspect ratio. Example: 1920x1080 gives r of about 1.78 and
-        // r2 of 2.7, so the corners sit at x of about ±4.85 and y of ±2.75.
-        float r = ((float)Screen.width / (float)Screen.height);
-        float r2 = 1.5f * 1.8f;
+        // Vignette corners follow the aspect ratio. Example: 1920x1080 gives aspectRatio of about
+        // 1.78 and camSize of 2.7, so the corners sit at x of about ±4.85 and y of ±2.75.
+        float aspectRatio = ((float)Screen.width / (float)Screen.height);
+        float camSize = 1.5f * 1.8f;
 
-        vigPos.x = -(r * r2) - 0.05f;
-        vigPos.y = r2 + 0.05f;
+        vigPos.x = -(aspectRatio * camSize) - 0.05f;
+        vigPos.y = camSize + 0.05f;
         // Index 0 is top left, 3 bottom left, 1 top right and 2 bottom right.
         vignetteTr[0].localPosition = vigPos;
-        vigPos.y = -r2 - 0.05f;
+        vigPos.y = -camSize - 0.05f;
         vignetteTr[3].localPosition = vigPos;
         
-        vigPos.x = (r * r2) + 0.05f;
-        vigPos.y = r2 + 0.05f;
+        vigPos.x = (aspectRatio * camSize) + 0.05f;
+        vigPos.y = camSize + 0.05f;
         vignetteTr[1].localPosition = vigPos;
-        vigPos.y = -r2 - 0.05f;
+        vigPos.y = -camSize - 0.05f;
         vignetteTr[2].localPosition = vigPos;
     }
 	

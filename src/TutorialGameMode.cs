@@ -399,11 +399,11 @@ public class TutorialGameMode : MonoBehaviour
         hitPos.y = Mathf.Clamp(hitPos.y, 0, 1.9f);
         if (hitPos.y < 0.6f)
         {
-            SoundManager.instance.HitMaterial(4);
+            SoundManager.instance.HitMaterial((int)MatType.Wood);
         }
         else
         {
-            SoundManager.instance.HitBody(2);
+            SoundManager.instance.HitBody((int)MatType.Straw);
         }
         fx.position = hitPos;
         fxAnim.SetTrigger("ImpS");

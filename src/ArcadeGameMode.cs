@@ -497,7 +497,7 @@ public class ArcadeGameMode : MonoBehaviour {
       SoundManager.instance.Grunt(1);
       // The bleeding effect plays only when option 0 is above zero; otherwise the gore object is
       // hidden.
-      if(GameMaster.instance.option[0] > 0){
+      if(GameMaster.instance.option[(int)OPTION_TYPES.GORE] > 0){
         emperorRagdollBleeder.Play();
       }else{
         emperorRagdollGore.SetActive(false);

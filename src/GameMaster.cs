@@ -452,31 +452,31 @@ public class GameMaster : MonoBehaviour
             {
                 length = ItemManager.instance.roman.head.Length;
             }
-            else if (c == 1)
+            else if (c == (int)ItemManager.Equipment.HELMET)
             {
                 length = 12;
             }
-            else if (c == 2)//Armor.
+            else if (c == (int)ItemManager.Equipment.ARMOR)//Armor.
             {
                 length = ItemManager.instance.armor.Length;
             }
-            else if (c == 3)//Weapon.
+            else if (c == (int)ItemManager.Equipment.WEAPON)//Weapon.
             {
                 length = ItemManager.instance.weapon.Length;
             }
-            else if (c == 4)//Shield.
+            else if (c == (int)ItemManager.Equipment.SHIELD)//Shield.
             {
                 length = ItemManager.instance.shield.Length;
             }
-            else if (c == 5)//Gloves.
+            else if (c == (int)ItemManager.Equipment.GLOVES)//Gloves.
             {
                 length = ItemManager.instance.gloves.Length;
             }
-            else if (c == 6)//Pants.
+            else if (c == (int)ItemManager.Equipment.PANTS)//Pants.
             {
                 length = ItemManager.instance.pants.Length;
             }
-            else if (c == 7)//Shoes.
+            else if (c == (int)ItemManager.Equipment.SHOES)//Shoes.
             {
                 length = ItemManager.instance.shoes.Length;
             }
@@ -520,7 +520,7 @@ public class GameMaster : MonoBehaviour
                 return 0;
             }
         }
-        else if (_cat == 1)
+        else if (_cat == (int)ItemManager.Equipment.HELMET)
         {
             if (_item > 11)
             {
@@ -536,7 +536,7 @@ public class GameMaster : MonoBehaviour
                 return 0;
             }
         }
-        else if (_cat == 2)
+        else if (_cat == (int)ItemManager.Equipment.ARMOR)
         {
             if (_item > 2)//We don't want to change _item to 0 if it is -3.
             {
@@ -547,7 +547,7 @@ public class GameMaster : MonoBehaviour
                 return 0;
             }
         }
-        else if (_cat == 3)
+        else if (_cat == (int)ItemManager.Equipment.WEAPON)
         {
             if (_item > 2)//We don't want to change _item to 0 if it is -3.
             {
@@ -558,7 +558,7 @@ public class GameMaster : MonoBehaviour
                 return 0;
             }
         }
-        else if (_cat == 4)
+        else if (_cat == (int)ItemManager.Equipment.SHIELD)
         {
             if (_item > 2)//We don't want to change _item to 0 if it is -3.
             {
@@ -569,7 +569,7 @@ public class GameMaster : MonoBehaviour
                 return 0;
             }
         }
-        else if (_cat == 5)
+        else if (_cat == (int)ItemManager.Equipment.GLOVES)
         {
             if (_item > 2)//We don't want to change _item to 0 if it is -3.
             {
@@ -580,7 +580,7 @@ public class GameMaster : MonoBehaviour
                 return 0;
             }
         }
-        else if (_cat == 6)
+        else if (_cat == (int)ItemManager.Equipment.PANTS)
         {
             if (_item > 2)//We don't want to change _item to 0 if it is -3.
             {
@@ -591,7 +591,7 @@ public class GameMaster : MonoBehaviour
                 return 0;
             }
         }
-        else if (_cat == 7)
+        else if (_cat == (int)ItemManager.Equipment.SHOES)
         {
             if (_item > 2)//We don't want to change _item to 0 if it is -3.
             {
@@ -608,7 +608,7 @@ public class GameMaster : MonoBehaviour
 
     public bool QFItemIsUnlocked(int _cat, int _item)
     {
-        if (_cat == 1)
+        if (_cat == (int)ItemManager.Equipment.HELMET)
         {
             if (_item > 11)
             {

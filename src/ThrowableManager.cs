@@ -68,7 +68,7 @@ public class ThrowableManager : MonoBehaviour
                 {
                     throwable.GetStuckIn(cOne.GetLastHitBodyPartTr(), 1, bp, 0);
                 }
-                else if (bp == -2) // HIT ON SHIELD
+                else if (bp == (int)BP.Shield) // HIT ON SHIELD
                 {
                     throwable.GetStuckIn(cOne.GetLastHitBodyPartTr(), 1, bp, cOne.cStats.shieldRadius);
                     if (!cOne.GetHasShield())
@@ -98,7 +98,7 @@ public class ThrowableManager : MonoBehaviour
                 {
                     throwable.GetStuckIn(cTwo.GetLastHitBodyPartTr(), 2, bp, 0);
                 }
-                else if (bp == -2) // HIT ON SHIELD
+                else if (bp == (int)BP.Shield) // HIT ON SHIELD
                 {
                     throwable.GetStuckIn(cTwo.GetLastHitBodyPartTr(), 2, bp, cTwo.cStats.shieldRadius);
                     if (!cTwo.GetHasShield())

@@ -265,7 +265,7 @@ public class Consumable : MonoBehaviour {
             targetTr = consumableManager.GetPickupTr(collTarget, 1);
         }
         else if (type == 2) {
-            targetTr = consumableManager.GetPickupTr(collTarget, -2);
+            targetTr = consumableManager.GetPickupTr(collTarget, (int)BP.Shield);
         }
 
 

@@ -156,7 +156,7 @@ public class Throwable : MonoBehaviour {
 		Vector2 pos = tr.position;
 		Vector2 localPos = tr.localPosition;
 		// Shield.
-		if (bp == -2) {
+		if (bp == (int)BP.Shield) {
 			// Shield hit, bp -2: pushed 0.8 along the shaft, then rejected if past the radius plus
 			// 0.1 on either axis; otherwise held within 70% of the radius, so with radius 0.5 it
 			// stays within ±0.35.
@@ -187,11 +187,11 @@ public class Throwable : MonoBehaviour {
 			pos = tr.position + tr.up * Mathf.Abs (localPos.x);
 			tr.position = pos;
 			pos = tr.localPosition;
-			// Head.
-			if (bp == 0) {
+			// Torso.
+			if (bp == (int)BP.Torso) {
 				pos.y = Mathf.Clamp (pos.y, -0.05f, 0.48f);
 			}
-			// Torso.
+			// Head.
 			else if (bp == 1) {
 				pos.y = Mathf.Clamp (pos.y, 0.05f, 0.35f);
 			}
@@ -228,7 +228,7 @@ public class Throwable : MonoBehaviour {
 		// The thrown sprite is hidden and the Stuck child shows a shaft and tip, drawn in layers
 		// so the tip appears behind the body or shield it entered.
 		sr.sprite = null;
-		if (bp == -2) {
+		if (bp == (int)BP.Shield) {
 			stuckSr.sortingOrder = 60;
 
 			tipSr.sortingLayerName = "Default";
@@ -266,7 +266,7 @@ public class Throwable : MonoBehaviour {
 
 	/// <summary> Breaks the shaft of the javelin. </summary>
 	public void BreakShaft () {
-		if (stuckInBodyPart == -2 || stuckInBodyPart == 20) {
+		if (stuckInBodyPart == (int)BP.Shield || stuckInBodyPart == 20) {
 			stuckSr.sprite = throwableManager.javSprite[7];
 		}
 		else {

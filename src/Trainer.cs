@@ -316,9 +316,9 @@ public class Trainer : MonoBehaviour
         shields = _shields;
     }
 
-    public void SetTrainerShield(int s)
+    public void SetTrainerShield(int _shield)
     {
-        shield = s;
+        shield = _shield;
     }
 
     public void ToggleTrainer(bool tog)
@@ -326,8 +326,8 @@ public class Trainer : MonoBehaviour
         alive = tog;
     }
 
-    public void Animate(string a)
+    public void Animate(string trigger)
     {
-        anim.SetTrigger(a);
+        anim.SetTrigger(trigger);
     }
 }

@@ -600,13 +600,13 @@ public class QuickFightMenus : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Sets whether touch controls fighter p. The first fighter to join is labelled "Player 1" and
-	/// the second "Player 2". Controller value 1 means joined and 0 means not joined.
+	/// Sets whether touch controls fighter _player. The first fighter to join is labelled
+	/// "Player 1" and the second "Player 2". Controller value 1 means joined and 0 means not joined.
 	/// </summary>
-	private void AssignTouchPlayer(int p, bool b)
+	private void AssignTouchPlayer(int _player, bool _join)
 	{
-		if (p == 1) {
-			if (b) {
+		if (_player == 1) {
+			if (_join) {
 				if (GameMaster.instance.qfP2Controller != 1) {
 					smP1ControlBtnText.text = "Player 1";
 				} else {
@@ -623,8 +623,8 @@ public class QuickFightMenus : MonoBehaviour
 				smP1ControlBtnText.color = semiTransparent;
 				GameMaster.instance.qfP1Controller = 0;
 			}
-		} else if (p == 2) {
-			if (b) {
+		} else if (_player == 2) {
+			if (_join) {
 				if (GameMaster.instance.qfP1Controller != 1) {
 					smP2ControlBtnText.text = "Player 1";
 				} else {
@@ -746,7 +746,7 @@ public class QuickFightMenus : MonoBehaviour
                 curRace = cmCharacterStats.race;
                 curItem = cmCharacterStats.head;
             }
-			string s = string.Empty;
+			string randomName = string.Empty;
 			// Heads are browsed as one chain across three races: 0, then 1, then 2, then back to
 			// 0. This total counts every race's heads, while curItem stays an index within the
 			// current race.
@@ -859,13 +859,13 @@ public class QuickFightMenus : MonoBehaviour
 				if (!(cmCharacterStats.race == curRace && cmCharacterStats.head == curItem)) {
 					// Pick and assign name if we're actively trying to scroll...
 					if (_dir != 0) {
-						if (curRace == 0) { s = ItemManager.instance.roman.name[Random.Range(0, ItemManager.instance.roman.name.Length)]; }
-						else if (curRace == 1) { s = ItemManager.instance.gaul.name[Random.Range(0, ItemManager.instance.gaul.name.Length)]; }
-						else if (curRace == 2) { s = ItemManager.instance.nubian.name[Random.Range(0, ItemManager.instance.nubian.name.Length)]; }
-						cmCharName.text = s;
+						if (curRace == 0) { randomName = ItemManager.instance.roman.name[Random.Range(0, ItemManager.instance.roman.name.Length)]; }
+						else if (curRace == 1) { randomName = ItemManager.instance.gaul.name[Random.Range(0, ItemManager.instance.gaul.name.Length)]; }
+						else if (curRace == 2) { randomName = ItemManager.instance.nubian.name[Random.Range(0, ItemManager.instance.nubian.name.Length)]; }
+						cmCharName.text = randomName;
 					}
 					// Assign name, set equipped head to current item.
-					cmCharacterStats.name = s;
+					cmCharacterStats.name = randomName;
 					cmCharacterStats.race = curRace;
 					cmCharacterStats.head = curItem;
 					// Changing race also re-rolls torso and upper arm from that race, so the body
@@ -1145,7 +1145,7 @@ public class QuickFightMenus : MonoBehaviour
 			for (int i = 0; i < arenaGo.Length; i++) {
 				if (i == arIndex) {
 					if (!arenaGo[i].activeSelf) { arenaGo[i].SetActive(true); }
-					cam.backgroundColor = (Color)GameMaster.instance.arenaBgColor[arIndex];
+					cam.backgroundColor = GameMaster.instance.arenaBgColor[arIndex];
 				} else {
 					if (arenaGo[i].activeSelf) { arenaGo[i].SetActive(false); }
 				}

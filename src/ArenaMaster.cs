@@ -41,7 +41,7 @@ public class ArenaMaster : MonoBehaviour
 
 	// Use this for initialization
 	void Start () {
-		gore = GameMaster.instance.option [0];
+		gore = GameMaster.instance.option [(int)OPTION_TYPES.GORE];
 	}
 	
 	public void SpawnBlood(float _xPos, int _dir){

@@ -133,7 +133,7 @@ public class BattleHUD : MonoBehaviour {
     private void Start () {
         // Option slot 0 is read as the gore level. It is read once, so changes made during a
         // battle have no effect.
-        gore = GameMaster.instance.option[0];
+        gore = GameMaster.instance.option[(int)OPTION_TYPES.GORE];
         p1DmgTextTr.gameObject.SetActive(false);
         p2DmgTextTr.gameObject.SetActive(false);
         SetHUDAspectPositions();

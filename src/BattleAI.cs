@@ -98,20 +98,20 @@ public class BattleAI : MonoBehaviour {
 		} else if (xPosition > pXLimit) {
 			Move (Vector2.left, Random.Range (0.2f, 0.5f));
 		} else if (distanceToEnemy > 4f) {
-			Move ((float)(cMotor.dir) * Vector2.left, Random.Range (0.2f, 0.5f));
+			Move (cMotor.dir * Vector2.left, Random.Range (0.2f, 0.5f));
 		} else if (Random.Range (0, 4) == 0) {
 			Stay (Random.Range (0.1f, 1.5f));
 		} else if (distanceToEnemy < 1f) {
 			// Too close (under 1 unit): the side is picked from the sign of position times -dir.
 			if ((xPosition * -cMotor.dir) < 0) {
-				Move ((float)(cMotor.dir) * Vector2.left, Random.Range (0.1f, 0.5f));
+				Move (cMotor.dir * Vector2.left, Random.Range (0.1f, 0.5f));
 			} else {
-				Move ((float)(cMotor.dir) * Vector2.right, Random.Range (0.1f, 0.5f));
+				Move (cMotor.dir * Vector2.right, Random.Range (0.1f, 0.5f));
 			}
 		} else if (enemy.IsAttacking() || enemy.IsPrepping()){
-			Move ((float)(cMotor.dir)*Vector2.right, 0.5f);
+			Move (cMotor.dir*Vector2.right, 0.5f);
 		}else {
-			Move ((float)(cMotor.dir)*Vector2.left, 0.5f);
+			Move (cMotor.dir*Vector2.left, 0.5f);
 		}
 	}
 

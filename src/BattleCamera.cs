@@ -156,7 +156,7 @@ public class BattleCamera : MonoBehaviour {
                 camPos.x = Mathf.Clamp((p1.position.x + p2.position.x) * 0.5f, minLimit.x, maxLimit.x);
                 camPos.y = Mathf.Clamp((2f + ((playerDist) * 0.06f)), minLimit.y, maxLimit.y);
                 camPos.z = Mathf.Clamp(-8 - (playerDist * 0.1f), minLimit.z, maxLimit.z);
-                camRot.x = Mathf.Clamp(10 + (playerDist * 0.6f), minRot, maxRot);
+                camRot.x = Mathf.Clamp(minRot + (playerDist * 0.6f), minRot, maxRot);
                 camRot.z = 0;
                 cam.fieldOfView = Mathf.Clamp(Mathf.Lerp(cam.fieldOfView, minFov - 1 + playerDist, 5f * Time.deltaTime), minFov, maxFov);
 
@@ -291,12 +291,12 @@ public class BattleCamera : MonoBehaviour {
 
         // Duration shrinks with travel: speed 1.5 minus 0.1 per unit of x distance, floored at
         // 0.5, so a 12-unit move uses speed 0.5 (about 2 s) and a 2-unit move 1.3.
-        float t = 1.5f - Mathf.Abs(winCamPos.x - tr.position.x) * 0.1f;
-        if (t < 0.5f) {
-            t = 0.5f;
+        float winCamSpeed = 1.5f - Mathf.Abs(winCamPos.x - tr.position.x) * 0.1f;
+        if (winCamSpeed < 0.5f) {
+            winCamSpeed = 0.5f;
         }
 
-        TransitionTo(winCamPos, winCamRot, t, 30);
+        TransitionTo(winCamPos, winCamRot, winCamSpeed, 30);
     }
 
     /// <summary>

@@ -409,7 +409,7 @@ public class CharacterStats : MonoBehaviour {
     /// Bodyguard, above that Warlord. Derived stats are not recomputed here; only health is reset.
     /// </summary>
     public void ArcadeEnemyRespawn(int _score) {
-        int num = 0;
+        int rando = 0;
 
         // Randomize race
         if (_score != 17) {
@@ -437,27 +437,27 @@ public class CharacterStats : MonoBehaviour {
             this.strength = 4;
             this.endurance = 6;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.armor = 0;
             else
                 this.armor = 1;
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.helmet = ItemManager.instance.GetRandomBarbarianHair();
             else
                 this.helmet = 12;
             this.gloves = 0;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.weapon = 1;
             else
                 this.weapon = 2;
             this.shield = 0;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.pants = 1;
             else
                 this.pants = 2;
@@ -471,26 +471,26 @@ public class CharacterStats : MonoBehaviour {
             this.strength = 6;
             this.endurance = 7;
 
-            num = Random.Range(0, 4);
-            if (num == 0)
+            rando = Random.Range(0, 4);
+            if (rando == 0)
                 this.armor = 1;
-            else if (num == 1)
+            else if (rando == 1)
                 this.armor = 2;
-            else if (num == 2)
+            else if (rando == 2)
                 this.armor = 3;
             else
                 this.armor = 4;
 
             this.helmet = ItemManager.instance.GetRandomBarbarianHair();
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.gloves = 1;
             else
                 this.gloves = 2;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.weapon = 2;
             else
                 this.weapon = 4;
@@ -501,14 +501,14 @@ public class CharacterStats : MonoBehaviour {
             else
                 this.shield = 0;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.pants = 3;
             else
                 this.pants = 4;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.shoes = 1;
             else
                 this.shoes = 2;
@@ -520,22 +520,22 @@ public class CharacterStats : MonoBehaviour {
             this.strength = 8;
             this.endurance = 8;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.armor = 5;
             else
                 this.armor = 6;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.helmet = ItemManager.instance.GetRandomBarbarianHair();
             else
                 this.helmet = 13;
 
             this.gloves = 2;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.weapon = 4;
             else
                 this.weapon = 5;
@@ -545,18 +545,18 @@ public class CharacterStats : MonoBehaviour {
             else
                 this.shield = 1;
 
-            num = Random.Range(0, 3);
-            if (num == 0)
+            rando = Random.Range(0, 3);
+            if (rando == 0)
                 this.pants = 3;
-            else if (num == 1)
+            else if (rando == 1)
                 this.pants = 4;
             else
                 this.pants = 5;
 
-            num = Random.Range(0, 3);
-            if (num == 0)
+            rando = Random.Range(0, 3);
+            if (rando == 0)
                 this.shoes = 2;
-            else if (num == 1)
+            else if (rando == 1)
                 this.shoes = 3;
             else
                 this.shoes = 4;
@@ -571,30 +571,30 @@ public class CharacterStats : MonoBehaviour {
             this.armor = 0;
             this.helmet = 0;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.gloves = 0;
             else
                 this.gloves = 4;
 
-            num = Random.Range(0, 3);
-            if (num == 0)
+            rando = Random.Range(0, 3);
+            if (rando == 0)
                 this.weapon = 6;
-            else if (num == 1)
+            else if (rando == 1)
                 this.weapon = 7;
             else
                 this.weapon = 9;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.shield = 3;
             else
                 this.shield = 5;
 
             this.pants = 0;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.shoes = 5;
             else
                 this.shoes = 6;
@@ -606,44 +606,44 @@ public class CharacterStats : MonoBehaviour {
             this.strength = 10;
             this.endurance = 9;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.armor = 6;
             else
                 this.armor = 8;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.helmet = 15;
             else
                 this.helmet = 16;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.gloves = 3;
             else
                 this.gloves = 4;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.weapon = 9;
             else
                 this.weapon = 11;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.shield = 3;
             else
                 this.shield = 7;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.pants = 5;
             else
                 this.pants = 8;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.shoes = 4;
             else
                 this.shoes = 6;
@@ -658,28 +658,28 @@ public class CharacterStats : MonoBehaviour {
             this.armor = 5;
             this.helmet = 14;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.gloves = 0;
             else
                 this.gloves = 4;
 
             this.weapon = 2;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.shield = 3;
             else
                 this.shield = 5;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.pants = 5;
             else
                 this.pants = 8;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.shoes = 2;
             else
                 this.shoes = 4;
@@ -694,32 +694,32 @@ public class CharacterStats : MonoBehaviour {
             this.armor = 12;
             this.helmet = 18;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.gloves = 5;
             else
                 this.gloves = 7;
 
-            num = Random.Range(0, 3);
-            if (num == 0)
+            rando = Random.Range(0, 3);
+            if (rando == 0)
                 this.weapon = 11;
-            else if (num == 1)
+            else if (rando == 1)
                 this.weapon = 12;
             else
                 this.weapon = 9;
 
             this.shield = 7;
 
-            num = Random.Range(0, 2);
-            if (num == 0)
+            rando = Random.Range(0, 2);
+            if (rando == 0)
                 this.pants = 5;
             else
                 this.pants = 8;
 
-            num = Random.Range(0, 3);
-            if (num == 0)
+            rando = Random.Range(0, 3);
+            if (rando == 0)
                 this.shoes = 6;
-            else if (num == 1)
+            else if (rando == 1)
                 this.shoes = 7;
             else
                 this.shoes = 9;
@@ -798,20 +798,20 @@ public class CharacterStats : MonoBehaviour {
     /// Example: melee 5 and range 1.2 give 17, and with strength 8 that becomes 17*4 = 68.
     /// </summary>
     public int GetAttackRating() {
-        int num = this.melee + Mathf.RoundToInt(this.range * 10);
-        num = Mathf.RoundToInt(num * (this.strength * 0.5f));
+        int rating = this.melee + Mathf.RoundToInt(this.range * 10);
+        rating = Mathf.RoundToInt(rating * (this.strength * 0.5f));
 
-        return num;
+        return rating;
     }
 
     /// <summary>
     /// Armour sum divided by 3 plus shield health times radius, then scaled by half the endurance.
     /// </summary>
     public int GetDefenseRating() {
-        int num = Mathf.RoundToInt((this.torsoArmor + this.headArmor + this.handArmor + this.legArmor + this.feetArmor) / 3f) 
+        int rating = Mathf.RoundToInt((this.torsoArmor + this.headArmor + this.handArmor + this.legArmor + this.feetArmor) / 3f) 
                 + Mathf.RoundToInt(this.shieldHealth * this.shieldRadius);
-        num = Mathf.RoundToInt(num * (this.endurance * 0.5f));
+        rating = Mathf.RoundToInt(rating * (this.endurance * 0.5f));
 
-        return num;
+        return rating;
     }
 }

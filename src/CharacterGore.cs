@@ -963,7 +963,7 @@ public class CharacterGore : MonoBehaviour
 			d = Mathf.Abs((tempPos - _hitPos).sqrMagnitude);
 			if (d - a < 0 || (d - a) < smallestDist)
 			{
-				bpHit = -2;
+				bpHit = (int)BP.Shield;
 				smallestDist = d - a;
 			}
 		}
@@ -989,7 +989,7 @@ public class CharacterGore : MonoBehaviour
 			}
 			else
 			{
-				if (bp == -2)
+				if (bp == (int)BP.Shield)
 				{
 					return cShield;
 				}
@@ -1018,7 +1018,7 @@ public class CharacterGore : MonoBehaviour
 			}
 			else
 			{
-				if (bp == -2)
+				if (bp == (int)BP.Shield)
 				{
 					return ragdollShield;
 				}

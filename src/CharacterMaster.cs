@@ -465,7 +465,7 @@ public class CharacterMaster : MonoBehaviour
     /// </summary>
     public Transform GetDeathFollowTr()
     {
-        return cGore.GetRagdollPartTr(0);
+        return cGore.GetRagdollPartTr((int)BP.Chest);
     }    
 
     /// <summary>

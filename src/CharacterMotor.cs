@@ -731,7 +731,7 @@ public class CharacterMotor : MonoBehaviour
         {
             FX(0);
         }
-        else if (_bodyPartHit == -2)
+        else if (_bodyPartHit == (int)BP.Shield)
         {
             FX(1);
         }

@@ -147,7 +147,7 @@ public class CharacterStats : MonoBehaviour {
 
         // We need to check what body part has been hit
         // (-2) Shield
-        if (_bodyPartHit == -2) {
+        if (_bodyPartHit == (int)BP.Shield) {
             multi += (_oppStrength - this.endurance) * 0.2f;
             if (_attType == 5) _damage += 3;
             DamageShield(Mathf.RoundToInt(_damage * multi));

@@ -252,7 +252,7 @@ public class CharacterGore : MonoBehaviour
 				ragdollShield.position = cShield.position;
 				ragdollShield.rotation = cShield.rotation;
 				ragdollShieldColl.radius = cMaster.cStats.shieldRadius * 0.5f;
-				sr[12].sprite = cMaster.cSprites.GetCharacterSprite(12);
+				sr[(int)CM_SPRITE_INDEX.SHIELD].sprite = cMaster.cSprites.GetCharacterSprite((int)CM_SPRITE_INDEX.SHIELD);
 				ragdollDroppable[2].ResetPlayed();
 			}
 
@@ -688,8 +688,8 @@ public class CharacterGore : MonoBehaviour
 		ragdollShield.position = cShield.position;
 		ragdollShield.rotation = cShield.rotation;
 		ragdollShieldColl.radius = cMaster.cStats.shieldRadius * 0.7f;
-		cMaster.cSprites.SetCharacterSprite(12, null);
-		sr[12].sprite = cMaster.cSprites.GetBrokenShieldSprite();
+		cMaster.cSprites.SetCharacterSprite((int)CM_SPRITE_INDEX.SHIELD, null);
+		sr[(int)CM_SPRITE_INDEX.SHIELD].sprite = cMaster.cSprites.GetBrokenShieldSprite();
 		ragdollDroppable[2].ResetPlayed();
 		shieldHasBeenDestroyed = true;
 	}

@@ -505,7 +505,7 @@ public class CharacterMaster : MonoBehaviour
         cStats.shieldHealth = ItemManager.instance.shield[_item].health;
         cStats.shieldRadius = ItemManager.instance.shield[_item].radius;
         Sprite _s = ItemManager.instance.shield[_item].sprite;
-        SetCharacterSprite(12, _s);
+        SetCharacterSprite((int)CM_SPRITE_INDEX.SHIELD, _s);
         
         // Item 0 means no shield, so only higher indices set the shield flag.
         if (_item > 0)

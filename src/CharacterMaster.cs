@@ -240,7 +240,7 @@ public class CharacterMaster : MonoBehaviour
     {
         if (mat == 0 || cStats.weaponMat == 0)
         {
-            mat = 4;
+            mat = (int)MatType.Wood;
         }
         else
         {

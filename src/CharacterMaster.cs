@@ -32,7 +32,6 @@ public class CharacterMaster : MonoBehaviour
     void Awake()
     {
         tr = GetComponent<Transform>();
-        tr = GetComponent<Transform>();
         throwableManager = FindObjectOfType<ThrowableManager>();
 
         cMotor = GetComponent<CharacterMotor>();

@@ -98,7 +98,7 @@ public class CharacterMotor : MonoBehaviour
         if (alive)
         {
             //Shadow
-            Vector2 shadowPos = (Vector2)tr.position;
+            Vector2 shadowPos = tr.position;
             shadowPos.y = 0;
             shadow.position = shadowPos;
             Vector2 shadowScale = Vector3.one;
@@ -672,25 +672,25 @@ public class CharacterMotor : MonoBehaviour
     {
         if (_bodyPartHit > -1)
         {
-            Vector2 a = cMaster.enemy.GetRbVelocity() + rb.velocity;
+            Vector2 knockback = cMaster.enemy.GetRbVelocity() + rb.velocity;
             // Knockback combines both fighters' velocities plus a 2.5 push. It is clamped so it
             // always drives 1 to 5 units in the facing-dir sign and 1 to 2 up.
-            a.x += dir * 2.5f;
+            knockback.x += dir * 2.5f;
             if (dir > 0)
             {
-                a.x = Mathf.Clamp(a.x, 1, 5);
+                knockback.x = Mathf.Clamp(knockback.x, 1, 5);
             }
             else
             {
-                a.x = Mathf.Clamp(a.x, -5, -1);
+                knockback.x = Mathf.Clamp(knockback.x, -5, -1);
             }
-            a.y = Mathf.Clamp(a.y, 1, 2);
+            knockback.y = Mathf.Clamp(knockback.y, 1, 2);
             // A hit of last type 3 is heavier: bigger force, a cancelled action, a 0.5 s cooldown
             // and a dropped javelin.
             if (cMaster.lastHitType == 3)
             {
                 rb.velocity *= 0.1f;
-                AddForce(a * 75f);
+                AddForce(knockback * 75f);
                 // Body parts below index 6 spin one way and the rest spin the other.
                 if (_bodyPartHit < 6)
                 {
@@ -716,7 +716,7 @@ public class CharacterMotor : MonoBehaviour
             else
             {
                 rb.velocity *= 0.1f;
-                AddForce(a * 50f);
+                AddForce(knockback * 50f);
                 if (_bodyPartHit < 6)
                 {
                     rb.AddTorque(-25f * dir);

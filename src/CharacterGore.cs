@@ -931,19 +931,19 @@ public class CharacterGore : MonoBehaviour
 			tempPos = cWeaponTip.position;
 			// Block radius around the weapon tip is 0.2, widened to 0.35 while blocking, then
 			// squared to 0.04 or about 0.1225 to compare with squared distances.
-			float a = 0.2f;
+			float radius = 0.2f;
 			if (cMaster.IsBlocking())
 			{
-				a += 0.15f;
+				radius += 0.15f;
 			}
-			a *= a;
+			radius *= radius;
 			d = Mathf.Abs((tempPos - _hitPos).sqrMagnitude);
 			// A negative value means the hit point lies inside the radius, so the weapon takes the
 			// hit regardless of body-part distance.
-			if (d - a < 0 || (d - a) < smallestDist)
+			if (d - radius < 0 || (d - radius) < smallestDist)
 			{
 				bpHit = -1;
-				smallestDist = d - a;
+				smallestDist = d - radius;
 			}
 		}
 
@@ -954,17 +954,17 @@ public class CharacterGore : MonoBehaviour
 			tempPos = cShield.position;
 			// Shield radius comes from the stats and grows by 0.3 while blocking; for a radius of
 			// 0.5 that gives 0.8, squared 0.64.
-			float a = (cMaster.cStats.shieldRadius);
+			float radius = cMaster.cStats.shieldRadius;
 			if (cMaster.IsBlocking())
 			{
-				a += 0.3f;
+				radius += 0.3f;
 			}
-			a *= a;
+			radius *= radius;
 			d = Mathf.Abs((tempPos - _hitPos).sqrMagnitude);
-			if (d - a < 0 || (d - a) < smallestDist)
+			if (d - radius < 0 || (d - radius) < smallestDist)
 			{
 				bpHit = (int)BP.Shield;
-				smallestDist = d - a;
+				smallestDist = d - radius;
 			}
 		}
 

@@ -252,7 +252,7 @@ public class CharacterGore : MonoBehaviour
 				ragdollShield.position = cShield.position;
 				ragdollShield.rotation = cShield.rotation;
 				ragdollShieldColl.radius = cMaster.cStats.shieldRadius * 0.5f;
-				sr[12].sprite = cMaster.cSprites.GetCharacterSprite(12);
+				sr[(int)CM_SPRITE_INDEX.SHIELD].sprite = cMaster.cSprites.GetCharacterSprite((int)CM_SPRITE_INDEX.SHIELD);
 				ragdollDroppable[2].ResetPlayed();
 			}
 
@@ -688,8 +688,8 @@ public class CharacterGore : MonoBehaviour
 		ragdollShield.position = cShield.position;
 		ragdollShield.rotation = cShield.rotation;
 		ragdollShieldColl.radius = cMaster.cStats.shieldRadius * 0.7f;
-		cMaster.cSprites.SetCharacterSprite(12, null);
-		sr[12].sprite = cMaster.cSprites.GetBrokenShieldSprite();
+		cMaster.cSprites.SetCharacterSprite((int)CM_SPRITE_INDEX.SHIELD, null);
+		sr[(int)CM_SPRITE_INDEX.SHIELD].sprite = cMaster.cSprites.GetBrokenShieldSprite();
 		ragdollDroppable[2].ResetPlayed();
 		shieldHasBeenDestroyed = true;
 	}
@@ -931,19 +931,19 @@ public class CharacterGore : MonoBehaviour
 			tempPos = cWeaponTip.position;
 			// Block radius around the weapon tip is 0.2, widened to 0.35 while blocking, then
 			// squared to 0.04 or about 0.1225 to compare with squared distances.
-			float a = 0.2f;
+			float radius = 0.2f;
 			if (cMaster.IsBlocking())
 			{
-				a += 0.15f;
+				radius += 0.15f;
 			}
-			a *= a;
+			radius *= radius;
 			d = Mathf.Abs((tempPos - _hitPos).sqrMagnitude);
 			// A negative value means the hit point lies inside the radius, so the weapon takes the
 			// hit regardless of body-part distance.
-			if (d - a < 0 || (d - a) < smallestDist)
+			if (d - radius < 0 || (d - radius) < smallestDist)
 			{
 				bpHit = -1;
-				smallestDist = d - a;
+				smallestDist = d - radius;
 			}
 		}
 
@@ -954,17 +954,17 @@ public class CharacterGore : MonoBehaviour
 			tempPos = cShield.position;
 			// Shield radius comes from the stats and grows by 0.3 while blocking; for a radius of
 			// 0.5 that gives 0.8, squared 0.64.
-			float a = (cMaster.cStats.shieldRadius);
+			float radius = cMaster.cStats.shieldRadius;
 			if (cMaster.IsBlocking())
 			{
-				a += 0.3f;
+				radius += 0.3f;
 			}
-			a *= a;
+			radius *= radius;
 			d = Mathf.Abs((tempPos - _hitPos).sqrMagnitude);
-			if (d - a < 0 || (d - a) < smallestDist)
+			if (d - radius < 0 || (d - radius) < smallestDist)
 			{
-				bpHit = -2;
-				smallestDist = d - a;
+				bpHit = (int)BP.Shield;
+				smallestDist = d - radius;
 			}
 		}
 
@@ -989,7 +989,7 @@ public class CharacterGore : MonoBehaviour
 			}
 			else
 			{
-				if (bp == -2)
+				if (bp == (int)BP.Shield)
 				{
 					return cShield;
 				}
@@ -1018,7 +1018,7 @@ public class CharacterGore : MonoBehaviour
 			}
 			else
 			{
-				if (bp == -2)
+				if (bp == (int)BP.Shield)
 				{
 					return ragdollShield;
 				}

@@ -32,7 +32,6 @@ public class CharacterMaster : MonoBehaviour
     void Awake()
     {
         tr = GetComponent<Transform>();
-        tr = GetComponent<Transform>();
         throwableManager = FindObjectOfType<ThrowableManager>();
 
         cMotor = GetComponent<CharacterMotor>();
@@ -240,7 +239,7 @@ public class CharacterMaster : MonoBehaviour
     {
         if (mat == 0 || cStats.weaponMat == 0)
         {
-            mat = 4;
+            mat = (int)MatType.Wood;
         }
         else
         {
@@ -465,7 +464,7 @@ public class CharacterMaster : MonoBehaviour
     /// </summary>
     public Transform GetDeathFollowTr()
     {
-        return cGore.GetRagdollPartTr(0);
+        return cGore.GetRagdollPartTr((int)BP.Chest);
     }    
 
     /// <summary>
@@ -505,7 +504,7 @@ public class CharacterMaster : MonoBehaviour
         cStats.shieldHealth = ItemManager.instance.shield[_item].health;
         cStats.shieldRadius = ItemManager.instance.shield[_item].radius;
         Sprite _s = ItemManager.instance.shield[_item].sprite;
-        SetCharacterSprite(12, _s);
+        SetCharacterSprite((int)CM_SPRITE_INDEX.SHIELD, _s);
         
         // Item 0 means no shield, so only higher indices set the shield flag.
         if (_item > 0)

@@ -68,7 +68,7 @@ public class CharacterSprites : MonoBehaviour
         SetCharacterSprite(10, ItemManager.instance.GetEquipmentSprite(2, cStats.gloves));
         // Both hands take the same glove sprite.
         SetCharacterSprite(11, ItemManager.instance.GetEquipmentSprite(2, cStats.gloves));
-        SetCharacterSprite(12, ItemManager.instance.GetEquipmentSprite(3, cStats.shield));
+        SetCharacterSprite((int)CM_SPRITE_INDEX.SHIELD, ItemManager.instance.GetEquipmentSprite(3, cStats.shield));
         SetCharacterSprite(13, ItemManager.instance.GetEquipmentSprite(4, cStats.weapon));
         SetCharacterSprite(14, ItemManager.instance.GetEquipmentSprite(5, cStats.pants));
         SetCharacterSprite(15, ItemManager.instance.GetEquipmentSprite(6, cStats.shoes));
@@ -115,7 +115,7 @@ public class CharacterSprites : MonoBehaviour
         SetCharacterSprite(9, ItemManager.instance.GetEquipmentSprite(1, _stats.helmet));
         SetCharacterSprite(10, ItemManager.instance.GetEquipmentSprite(2, _stats.gloves));
         SetCharacterSprite(11, ItemManager.instance.GetEquipmentSprite(2, _stats.gloves));
-        SetCharacterSprite(12, ItemManager.instance.GetEquipmentSprite(3, _stats.shield));
+        SetCharacterSprite((int)CM_SPRITE_INDEX.SHIELD, ItemManager.instance.GetEquipmentSprite(3, _stats.shield));
         SetCharacterSprite(13, ItemManager.instance.GetEquipmentSprite(4, _stats.weapon));
         SetCharacterSprite(14, ItemManager.instance.GetEquipmentSprite(5, _stats.pants));
         SetCharacterSprite(15, ItemManager.instance.GetEquipmentSprite(6, _stats.shoes));

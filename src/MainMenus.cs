@@ -330,9 +330,9 @@ public class MainMenus : MonoBehaviour {
     void LoadOptions ()
     {
         // Gore
-        if (GameMaster.instance.option[0] == 2)
+        if (GameMaster.instance.option[(int)OPTION_TYPES.GORE] == 2)
         { omOptionBtnText[0].text = "Gore On"; omOptionIconSr[0].sprite = goreIcon[2]; }
-        else if (GameMaster.instance.option[0] == 1)
+        else if (GameMaster.instance.option[(int)OPTION_TYPES.GORE] == 1)
         { omOptionBtnText[0].text = "Blood Only"; omOptionIconSr[0].sprite = goreIcon[1]; }
         else
         { omOptionBtnText[0].text = "No Blood"; omOptionIconSr[0].sprite = goreIcon[0]; }
@@ -376,12 +376,12 @@ public class MainMenus : MonoBehaviour {
         {
             SoundManager.instance.UISound(0);
 
-            if (GameMaster.instance.option[0] == 2)
-            { GameMaster.instance.option[0] = 1; omOptionBtnText[0].text = "Blood Only"; omOptionIconSr[0].sprite = goreIcon[1]; }
-            else if (GameMaster.instance.option[0] == 1)
-            { GameMaster.instance.option[0] = 0; omOptionBtnText[0].text = "No Blood"; omOptionIconSr[0].sprite = goreIcon[0]; }
+            if (GameMaster.instance.option[(int)OPTION_TYPES.GORE] == 2)
+            { GameMaster.instance.option[(int)OPTION_TYPES.GORE] = 1; omOptionBtnText[0].text = "Blood Only"; omOptionIconSr[0].sprite = goreIcon[1]; }
+            else if (GameMaster.instance.option[(int)OPTION_TYPES.GORE] == 1)
+            { GameMaster.instance.option[(int)OPTION_TYPES.GORE] = 0; omOptionBtnText[0].text = "No Blood"; omOptionIconSr[0].sprite = goreIcon[0]; }
             else
-            { GameMaster.instance.option[0] = 2; omOptionBtnText[0].text = "Gore On"; omOptionIconSr[0].sprite = goreIcon[2]; }
+            { GameMaster.instance.option[(int)OPTION_TYPES.GORE] = 2; omOptionBtnText[0].text = "Gore On"; omOptionIconSr[0].sprite = goreIcon[2]; }
         }
         else if (_option == 1) // Screen Size
         {

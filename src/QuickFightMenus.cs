@@ -894,7 +894,7 @@ public class QuickFightMenus : MonoBehaviour
             // assumes the list is not empty.
             if (curItem < 0) { curItem = (totalItems - 1); } else if (curItem > (totalItems - 1)) { curItem = 0; }
             cmItem[0].sprite = ItemManager.instance.GetEquipmentSprite(1, curItem);
-			if (GameMaster.instance.QFItemIsUnlocked(1, curItem)) { cmItem[0].color = Color.white; } else { cmItem[0].color = clrLocked; }
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.HELMET, curItem)) { cmItem[0].color = Color.white; } else { cmItem[0].color = clrLocked; }
 			int prv = curItem - 1;
             if (prv < 0) { prv = (totalItems - 1); } else if (prv > (totalItems - 1)) { prv = 0; }
             cmItem[1].sprite = ItemManager.instance.GetEquipmentSprite(1, prv);
@@ -903,7 +903,7 @@ public class QuickFightMenus : MonoBehaviour
             cmItem[2].sprite = ItemManager.instance.GetEquipmentSprite(1, nxt);
             cmItemNameText.text = ItemManager.instance.helmet[curItem].name;
             cmItemStatText.text = "ARM: " + ItemManager.instance.helmet[curItem].armor;
-			if (GameMaster.instance.QFItemIsUnlocked(1, curItem)) {
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.HELMET, curItem)) {
 				if (cmItemLockReq.activeSelf) { cmItemLockReq.SetActive(false); }
 				cmItem[0].color = Color.white;
 				// The helmet prop shows the selected slot's lock state along with the item icon.
@@ -912,12 +912,12 @@ public class QuickFightMenus : MonoBehaviour
                 cmCharacterSprites.SetCharacterSprite(9, ItemManager.instance.GetEquipmentSprite(1, curItem));
 			} else {
 				if (!cmItemLockReq.activeSelf) { cmItemLockReq.SetActive(true); }
-				cmItemLockReqText.text = "Score '" + GameMaster.instance.QFItemUnlockRequirement(1, curItem) + "' in Arcade mode";
+				cmItemLockReqText.text = "Score '" + GameMaster.instance.QFItemUnlockRequirement((int)ItemManager.Equipment.HELMET, curItem) + "' in Arcade mode";
 				cmItem[0].color = clrLocked;
 				cmPropHeadSr[0].color = clrLocked;
 			}
-			if (GameMaster.instance.QFItemIsUnlocked(1, prv)) { cmItem[1].color = Color.gray; cmPropHeadSr[1].color = Color.gray; } else { cmItem[1].color = clrLocked; cmPropHeadSr[1].color = clrLocked; }
-			if (GameMaster.instance.QFItemIsUnlocked(1, nxt)) { cmItem[2].color = Color.gray; cmPropHeadSr[2].color = Color.gray; } else { cmItem[2].color = clrLocked; cmPropHeadSr[2].color = clrLocked; }
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.HELMET, prv)) { cmItem[1].color = Color.gray; cmPropHeadSr[1].color = Color.gray; } else { cmItem[1].color = clrLocked; cmPropHeadSr[1].color = clrLocked; }
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.HELMET, nxt)) { cmItem[2].color = Color.gray; cmPropHeadSr[2].color = Color.gray; } else { cmItem[2].color = clrLocked; cmPropHeadSr[2].color = clrLocked; }
         }
         else if (cmCurCategory == 2)
         {
@@ -934,7 +934,7 @@ public class QuickFightMenus : MonoBehaviour
             cmItem[2].sprite = ItemManager.instance.GetEquipmentSprite(0, nxt);
             cmItemNameText.text = ItemManager.instance.armor[curItem].name;
             cmItemStatText.text = "ARM: " + ItemManager.instance.armor[curItem].armor;
-			if (GameMaster.instance.QFItemIsUnlocked(2, curItem)) {
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.ARMOR, curItem)) {
 				if (cmItemLockReq.activeSelf) { cmItemLockReq.SetActive(false); }
 				cmItem[0].color = Color.white;
 				cmPropTorsoSr[0].color = Color.white;
@@ -942,12 +942,12 @@ public class QuickFightMenus : MonoBehaviour
                 cmCharacterSprites.SetCharacterSprite(8, ItemManager.instance.GetEquipmentSprite(0, curItem));
 			} else {
 				if (!cmItemLockReq.activeSelf) { cmItemLockReq.SetActive(true); }
-				cmItemLockReqText.text = "Score '" + GameMaster.instance.QFItemUnlockRequirement(2, curItem) + "' in Arcade mode";
+				cmItemLockReqText.text = "Score '" + GameMaster.instance.QFItemUnlockRequirement((int)ItemManager.Equipment.ARMOR, curItem) + "' in Arcade mode";
 				cmItem[0].color = clrLocked;
 				cmPropTorsoSr[0].color = clrLocked;
 			}
-			if (GameMaster.instance.QFItemIsUnlocked(2, prv)) { cmItem[1].color = Color.gray; cmPropTorsoSr[1].color = Color.gray; } else { cmItem[1].color = clrLocked; cmPropTorsoSr[1].color = clrLocked; }
-			if (GameMaster.instance.QFItemIsUnlocked(2, nxt)) { cmItem[2].color = Color.gray; cmPropTorsoSr[2].color = Color.gray; } else { cmItem[2].color = clrLocked; cmPropTorsoSr[2].color = clrLocked; }
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.ARMOR, prv)) { cmItem[1].color = Color.gray; cmPropTorsoSr[1].color = Color.gray; } else { cmItem[1].color = clrLocked; cmPropTorsoSr[1].color = clrLocked; }
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.ARMOR, nxt)) { cmItem[2].color = Color.gray; cmPropTorsoSr[2].color = Color.gray; } else { cmItem[2].color = clrLocked; cmPropTorsoSr[2].color = clrLocked; }
         }
         else if (cmCurCategory == 3)
         {
@@ -964,18 +964,18 @@ public class QuickFightMenus : MonoBehaviour
             cmItem[2].sprite = ItemManager.instance.GetEquipmentSprite(4, nxt);
             cmItemNameText.text = ItemManager.instance.weapon[curItem].name;
             cmItemStatText.text = "DMG: " + ItemManager.instance.weapon[curItem].melee + " | RNG: " + ItemManager.instance.weapon[curItem].range.ToString("F2");
-			if (GameMaster.instance.QFItemIsUnlocked(3, curItem)) {
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.WEAPON, curItem)) {
 				if (cmItemLockReq.activeSelf) { cmItemLockReq.SetActive(false); }
 				cmItem[0].color = Color.white;
                 cmCharacterStats.weapon = curItem;
                 cmCharacterSprites.SetCharacterSprite(13, ItemManager.instance.GetEquipmentSprite(4, curItem));
 			} else {
 				if (!cmItemLockReq.activeSelf) { cmItemLockReq.SetActive(true); }
-				cmItemLockReqText.text = "Score '" + GameMaster.instance.QFItemUnlockRequirement(3, curItem) + "' in Arcade mode";
+				cmItemLockReqText.text = "Score '" + GameMaster.instance.QFItemUnlockRequirement((int)ItemManager.Equipment.WEAPON, curItem) + "' in Arcade mode";
 				cmItem[0].color = clrLocked;
 			}
-			if (GameMaster.instance.QFItemIsUnlocked(3, prv)) { cmItem[1].color = Color.gray; } else { cmItem[1].color = clrLocked; }
-			if (GameMaster.instance.QFItemIsUnlocked(3, nxt)) { cmItem[2].color = Color.gray; } else { cmItem[2].color = clrLocked; }
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.WEAPON, prv)) { cmItem[1].color = Color.gray; } else { cmItem[1].color = clrLocked; }
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.WEAPON, nxt)) { cmItem[2].color = Color.gray; } else { cmItem[2].color = clrLocked; }
         }
         else if (cmCurCategory == 4)
         {
@@ -995,18 +995,18 @@ public class QuickFightMenus : MonoBehaviour
             cmItemNameText.text = ItemManager.instance.shield[curItem].name;
             // Shown as diameter (twice the radius)
             cmItemStatText.text = "RES: " + ItemManager.instance.shield[curItem].health + " | DIA: " + (ItemManager.instance.shield[curItem].radius * 2f).ToString("F2");
-			if (GameMaster.instance.QFItemIsUnlocked(4, curItem)) {
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.SHIELD, curItem)) {
 				if (cmItemLockReq.activeSelf) { cmItemLockReq.SetActive(false); }
 				cmItem[0].color = Color.white;
                 cmCharacterStats.shield = curItem;
-                cmCharacterSprites.SetCharacterSprite(12, ItemManager.instance.GetEquipmentSprite(3, curItem));
+                cmCharacterSprites.SetCharacterSprite((int)CM_SPRITE_INDEX.SHIELD, ItemManager.instance.GetEquipmentSprite(3, curItem));
 			} else {
 				if (!cmItemLockReq.activeSelf) { cmItemLockReq.SetActive(true); }
-				cmItemLockReqText.text = "Score '" + GameMaster.instance.QFItemUnlockRequirement(4, curItem) + "' in Arcade mode";
+				cmItemLockReqText.text = "Score '" + GameMaster.instance.QFItemUnlockRequirement((int)ItemManager.Equipment.SHIELD, curItem) + "' in Arcade mode";
 				cmItem[0].color = clrLocked;
 			}
-			if (GameMaster.instance.QFItemIsUnlocked(4, prv)) { cmItem[1].color = Color.gray; } else { cmItem[1].color = clrLocked; }
-			if (GameMaster.instance.QFItemIsUnlocked(4, nxt)) { cmItem[2].color = Color.gray; } else { cmItem[2].color = clrLocked; }
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.SHIELD, prv)) { cmItem[1].color = Color.gray; } else { cmItem[1].color = clrLocked; }
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.SHIELD, nxt)) { cmItem[2].color = Color.gray; } else { cmItem[2].color = clrLocked; }
         }
         else if (cmCurCategory == 5)
         {
@@ -1028,7 +1028,7 @@ public class QuickFightMenus : MonoBehaviour
             cmItem2[2].sprite = ItemManager.instance.GetEquipmentSprite(2, nxt);
             cmItemNameText.text = ItemManager.instance.gloves[curItem].name;
             cmItemStatText.text = "ARM: " + ItemManager.instance.gloves[curItem].armor;
-			if (GameMaster.instance.QFItemIsUnlocked(5, curItem)) {
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.GLOVES, curItem)) {
 				if (cmItemLockReq.activeSelf) { cmItemLockReq.SetActive(false); }
 				cmItem[0].color = Color.white;
 				cmItem2[0].color = Color.white;
@@ -1038,13 +1038,13 @@ public class QuickFightMenus : MonoBehaviour
                 cmCharacterSprites.SetCharacterSprite(11, ItemManager.instance.GetEquipmentSprite(2, curItem));
 			} else {
 				if (!cmItemLockReq.activeSelf) { cmItemLockReq.SetActive(true); }
-				cmItemLockReqText.text = "Score '" + GameMaster.instance.QFItemUnlockRequirement(5, curItem) + "' in Arcade mode";
+				cmItemLockReqText.text = "Score '" + GameMaster.instance.QFItemUnlockRequirement((int)ItemManager.Equipment.GLOVES, curItem) + "' in Arcade mode";
 				cmItem[0].color = clrLocked;
 				cmItem2[0].color = clrLocked;
 				cmPropArmsSr[0].color = clrLocked;
 			}
-			if (GameMaster.instance.QFItemIsUnlocked(5, prv)) { cmItem[1].color = Color.gray; cmItem2[1].color = Color.gray; cmPropArmsSr[1].color = Color.gray; } else { cmItem[1].color = clrLocked; cmItem2[1].color = clrLocked; cmPropArmsSr[1].color = clrLocked; }
-			if (GameMaster.instance.QFItemIsUnlocked(5, nxt)) { cmItem[2].color = Color.gray; cmItem2[2].color = Color.gray; cmPropArmsSr[2].color = Color.gray; } else { cmItem[2].color = clrLocked; cmItem2[2].color = clrLocked; cmPropArmsSr[2].color = clrLocked; }
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.GLOVES, prv)) { cmItem[1].color = Color.gray; cmItem2[1].color = Color.gray; cmPropArmsSr[1].color = Color.gray; } else { cmItem[1].color = clrLocked; cmItem2[1].color = clrLocked; cmPropArmsSr[1].color = clrLocked; }
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.GLOVES, nxt)) { cmItem[2].color = Color.gray; cmItem2[2].color = Color.gray; cmPropArmsSr[2].color = Color.gray; } else { cmItem[2].color = clrLocked; cmItem2[2].color = clrLocked; cmPropArmsSr[2].color = clrLocked; }
         }
         else if (cmCurCategory == 6)
         {
@@ -1061,7 +1061,7 @@ public class QuickFightMenus : MonoBehaviour
             cmItem[2].sprite = ItemManager.instance.GetEquipmentSprite(5, nxt);
             cmItemNameText.text = ItemManager.instance.pants[curItem].name;
             cmItemStatText.text = "ARM: " + ItemManager.instance.pants[curItem].armor;
-			if (GameMaster.instance.QFItemIsUnlocked(6, curItem)) {
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.PANTS, curItem)) {
 				if (cmItemLockReq.activeSelf) { cmItemLockReq.SetActive(false); }
 				cmItem[0].color = Color.white;
 				cmPropLegsSr[0].color = Color.white;
@@ -1069,12 +1069,12 @@ public class QuickFightMenus : MonoBehaviour
                 cmCharacterSprites.SetCharacterSprite(14, ItemManager.instance.GetEquipmentSprite(5, curItem));
 			} else {
 				if (!cmItemLockReq.activeSelf) { cmItemLockReq.SetActive(true); }
-				cmItemLockReqText.text = "Score '" + GameMaster.instance.QFItemUnlockRequirement(6, curItem) + "' in Arcade mode";
+				cmItemLockReqText.text = "Score '" + GameMaster.instance.QFItemUnlockRequirement((int)ItemManager.Equipment.PANTS, curItem) + "' in Arcade mode";
 				cmItem[0].color = clrLocked;
 				cmPropLegsSr[0].color = clrLocked;
 			}
-			if (GameMaster.instance.QFItemIsUnlocked(6, prv)) { cmItem[1].color = Color.gray; cmPropLegsSr[1].color = Color.gray; } else { cmItem[1].color = clrLocked; cmPropLegsSr[1].color = clrLocked; }
-			if (GameMaster.instance.QFItemIsUnlocked(6, nxt)) { cmItem[2].color = Color.gray; cmPropLegsSr[2].color = Color.gray; } else { cmItem[2].color = clrLocked; cmPropLegsSr[2].color = clrLocked; }
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.PANTS, prv)) { cmItem[1].color = Color.gray; cmPropLegsSr[1].color = Color.gray; } else { cmItem[1].color = clrLocked; cmPropLegsSr[1].color = clrLocked; }
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.PANTS, nxt)) { cmItem[2].color = Color.gray; cmPropLegsSr[2].color = Color.gray; } else { cmItem[2].color = clrLocked; cmPropLegsSr[2].color = clrLocked; }
         }
         else if (cmCurCategory == 7)
         {
@@ -1091,7 +1091,7 @@ public class QuickFightMenus : MonoBehaviour
             cmItem[2].sprite = ItemManager.instance.GetEquipmentSprite(6, nxt);
             cmItemNameText.text = ItemManager.instance.shoes[curItem].name;
             cmItemStatText.text = "ARM: " + ItemManager.instance.shoes[curItem].armor;
-			if (GameMaster.instance.QFItemIsUnlocked(7, curItem)) {
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.SHOES, curItem)) {
 				if (cmItemLockReq.activeSelf) { cmItemLockReq.SetActive(false); }
 				cmItem[0].color = Color.white;
 				cmPropFeetSr[0].color = Color.white;
@@ -1099,12 +1099,12 @@ public class QuickFightMenus : MonoBehaviour
                 cmCharacterSprites.SetCharacterSprite(15, ItemManager.instance.GetEquipmentSprite(6, curItem));
 			} else {
 				if (!cmItemLockReq.activeSelf) { cmItemLockReq.SetActive(true); }
-				cmItemLockReqText.text = "Score '" + GameMaster.instance.QFItemUnlockRequirement(7, curItem) + "' in Arcade mode";
+				cmItemLockReqText.text = "Score '" + GameMaster.instance.QFItemUnlockRequirement((int)ItemManager.Equipment.SHOES, curItem) + "' in Arcade mode";
 				cmItem[0].color = clrLocked;
 				cmPropFeetSr[0].color = clrLocked;
 			}
-			if (GameMaster.instance.QFItemIsUnlocked(7, prv)) { cmItem[1].color = Color.gray; cmPropFeetSr[1].color = Color.gray; } else { cmItem[1].color = clrLocked; cmPropFeetSr[1].color = clrLocked; }
-			if (GameMaster.instance.QFItemIsUnlocked(7, nxt)) { cmItem[2].color = Color.gray; cmPropFeetSr[2].color = Color.gray; } else { cmItem[2].color = clrLocked; cmPropFeetSr[2].color = clrLocked; }
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.SHOES, prv)) { cmItem[1].color = Color.gray; cmPropFeetSr[1].color = Color.gray; } else { cmItem[1].color = clrLocked; cmPropFeetSr[1].color = clrLocked; }
+			if (GameMaster.instance.QFItemIsUnlocked((int)ItemManager.Equipment.SHOES, nxt)) { cmItem[2].color = Color.gray; cmPropFeetSr[2].color = Color.gray; } else { cmItem[2].color = clrLocked; cmPropFeetSr[2].color = clrLocked; }
         }
         // The counter is 1-based. For heads it shows the index within the current race against the
         // total across all races.

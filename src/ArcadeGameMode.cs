@@ -381,14 +381,14 @@ public class ArcadeGameMode : MonoBehaviour {
     PlayTitleAnim(0);
   }
   public void OnArcadeBattleEnd(int _winner){
-    StartCoroutine(OnArcadeBatttleEndEnum(_winner));
+    StartCoroutine(OnArcadeBattleEndEnum(_winner));
   }
   /// <summary>
   /// Runs the end-of-bout sequence. Winner 1 is the player's side; any other value is treated as
   /// the player's defeat. Pausing is blocked until a new rebel is ready, or for good once the run
   /// ends.
   /// </summary>
-  IEnumerator OnArcadeBatttleEndEnum(int _winner){
+  IEnumerator OnArcadeBattleEndEnum(int _winner){
     pausable = false;
     if(_winner == 1){
       IncreaseScore();

@@ -13,8 +13,8 @@ public class GameMaster : MonoBehaviour
     Transform tr;
 
     [Header("Saved Stats")]
-    public int[] option;  //[0] player count, [1] first time opening game, [2] FPS, [3] language, [4] arena backgrounds
-    public int[] stat;  //[0] total kills, [1] hs arcade
+    public int[] option;  //[0] gore, [1] screen size, [2] sound, [3] music, [4] spare toggle
+    public int[] stat;  //[0] total kills, [1] tutorial done (the main menu has been reached)
 
     [Header("Game Mode")]
     public int gameMode;  //0 = career, 1 = arcade, 2 = quickfight, 3 = tutorial
